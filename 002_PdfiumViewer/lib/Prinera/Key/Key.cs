@@ -1,0 +1,54 @@
+using System.Security.Cryptography.X509Certificates;
+using UKey;
+
+namespace iTextSharp.Prinera.Key
+{
+    public enum UKeyType
+    {
+        None,
+        ACCL,
+        FeiTianUKey,
+        HuaToUKey
+    }
+
+    public class GetUKeyCertificateResp
+    {
+        public X509Certificate2 Certificate { get; set; }
+    }
+
+    public class SignedDataResp
+    {
+        // SM3withSM2 signature (DER r,s); null when the key is missing or the pin is wrong.
+        public byte[] SignedData { get; set; }
+
+        public string Message { get; set; }
+
+        internal static SignedDataResp Sign(string pin, byte[] data)
+        {
+            string error;
+            SoftToken token = SoftToken.Open(out error);
+            if (token == null)
+            {
+                return new SignedDataResp { Message = error };
+            }
+            byte[] signature = token.SignData(pin, data);
+            return new SignedDataResp { SignedData = signature, Message = signature == null ? "UKey密码错误" : null };
+        }
+    }
+
+    public static class FTKeyBuiness
+    {
+        public static SignedDataResp SignECCData(string pin, byte[] data)
+        {
+            return SignedDataResp.Sign(pin, data);
+        }
+    }
+
+    public static class WTKeyBuiness
+    {
+        public static SignedDataResp SignECCData(string pin, byte[] data)
+        {
+            return SignedDataResp.Sign(pin, data);
+        }
+    }
+}

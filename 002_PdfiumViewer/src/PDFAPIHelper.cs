@@ -621,9 +621,9 @@ namespace PdfiumViewer
         //签章获取年章信息
         private static byte[] GetAnnotSignedValue(bool sm2, string corpName, string corpTaxNO, AsymmetricKeyParameter priKey, byte[] annotHash)
         {
-            if (string.IsNullOrEmpty(corpName) && string.IsNullOrEmpty(corpTaxNO))
+            if (priKey == null)
             {
-                var signature = new SignatureAnnotation(corpName, corpTaxNO);
+                var signature = string.IsNullOrEmpty(corpName) && string.IsNullOrEmpty(corpTaxNO) ? new SignatureAnnotation(SignControl.SignCallBackEvent) : new SignatureAnnotation(corpName, corpTaxNO);
 
                 var sig2 = signature.Sign(annotHash, "SM3withSM2");
 
@@ -823,6 +823,7 @@ namespace PdfiumViewer
              
 
                 //设置存储路径
+                Directory.CreateDirectory(TempPath + "\\TempFile");
                 string savePath = TempPath + "\\TempFile\\" + System.Guid.NewGuid().ToString() + ".bin";
 
                 //提取要加水印的PDF文件
@@ -904,7 +905,7 @@ namespace PdfiumViewer
                 case "SM2":
                     var msm2 = new ECKeyGenerationParameters(new DerObjectIdentifier("1.2.156.10197.1.301"), new SecureRandom());
                     gen.Init(msm2);
-                    sa = "SM3WITHSM2";
+                    sa = "1.2.156.10197.1.501";
                     break;
                 case "RSA":
                 default:

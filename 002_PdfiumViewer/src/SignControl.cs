@@ -69,7 +69,7 @@ namespace PdfiumViewer
         public static bool _isQRCode;
         private string _keyWord;
         private static Point _scrollPosition;
-        private static string pin = string.Empty;
+        internal static string pin = string.Empty;
         private string _serverUrl;
         private static string SerialNumber = string.Empty;
         //当前文档页数
@@ -570,7 +570,7 @@ namespace PdfiumViewer
         private static string SignaturePwd = "";
         private static int SignleftTime = 0;
         private ToolStripSeparator toolStripSeparator9;
-        private static UKeyType ukeyType = UKeyType.None;
+        internal static UKeyType ukeyType = UKeyType.None;
         private Panel pnMask;
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripButton btnBookMark;
@@ -1218,6 +1218,31 @@ namespace PdfiumViewer
         }
         private void _renderer_MouseClick(object sender, MouseEventArgs e)
         {
+            PdfPoint point = _renderer.PointToPdf(e.Location);
+            if (!_canBeSign || !_renderer.IsSigning || e.Button != MouseButtons.Left || !point.IsValid)
+                return;
+            // The seal image goes on the page at 96 dpi (3/4 point a pixel), centred on the cursor.
+            float width = float.Parse(_signetWidth), height = float.Parse(_signetHeight);
+            using (FileStream file = new FileStream(targetBmp, FileMode.Create))
+                new Bitmap(_signImage, (int)width, (int)height).Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            // frmSign: 0 single, 5 page range, 1 chosen pages, 2 cross-page, 4 keyword; the helpers: 1 range, 3 chosen pages.
+            int signType = _signType == 5 ? 1 : _signType == 1 ? 3 : _signType;
+            if (_signType == 4)
+            {
+                foreach (IList<PdfRectangle> match in _bounds)
+                {
+                    RectangleF bounds = match[0].Bounds;
+                    SignPDF(targetBmp, (int)height, (int)width, (int)(bounds.X + bounds.Width / 2 - width * 3 / 8), (int)(bounds.Y + bounds.Height / 2 - height * 3 / 8),
+                        0, _pages, match[0].Page + 1, _bWatermark, _watermark, pin, ukeyType);
+                }
+            }
+            else
+            {
+                SignPDF(targetBmp, (int)height, (int)width, (int)(point.Location.X - width * 3 / 8), (int)(point.Location.Y - height * 3 / 8),
+                    signType, _pages, point.Page + 1, _bWatermark, _watermark, pin, ukeyType);
+            }
+            if (!_continue)
+                btnSignStop_Click(sender, e);
         }
 
         private void btnRotateRight_Click(object sender, EventArgs e)

@@ -154,6 +154,7 @@ namespace PdfiumViewer
 
 		public frmSign(string ClientID)
 		{
+			this.ClientID = ClientID;
 			this.InitializeComponent();
 		}
 
@@ -657,6 +658,8 @@ namespace PdfiumViewer
 			// These outputs are set before the page settings are re-checked. If a check below
 			// fails, the dialog stays open with _canBeSign and IsSigning already true.
 			this._signImage = this.picSign.Image;
+			this._signWidth = this._signImage.Width.ToString();
+			this._signHeight = this._signImage.Height.ToString();
 			this._canBeSign = true;
 			this.IsSigning = true;
 			this.pin = this.txtPassWord.Text;

@@ -10,7 +10,9 @@ namespace iTextSharp.Prinera.Common
         // Rotates the image by angle degrees onto a new bitmap, filled with background, that holds all of it.
         public Bitmap KiRotate(string imagePath, float angle, Color background)
         {
-            using (var src = new Bitmap(imagePath))
+            // Files go through streams: libgdiplus does not take the backslash paths that MONO_IOMAP maps.
+            using (var stream = File.OpenRead(imagePath))
+            using (var src = new Bitmap(stream))
             {
                 double rad = angle * Math.PI / 180;
                 double cos = Math.Abs(Math.Cos(rad));
@@ -33,7 +35,8 @@ namespace iTextSharp.Prinera.Common
         // Cuts the image into pieces vertical slices, saved as outDir + "Cut_H{i}.Png"; width/height give the slice size.
         public bool CutPictrueToStream(string imagePath, int pieces, bool flag, string outDir, ref int width, ref int height)
         {
-            using (var src = new Bitmap(imagePath))
+            using (var stream = File.OpenRead(imagePath))
+            using (var src = new Bitmap(stream))
             {
                 if (pieces < 1 || src.Width / pieces < 1)
                 {
@@ -52,7 +55,10 @@ namespace iTextSharp.Prinera.Common
                         {
                             g.DrawImage(src, new Rectangle(0, 0, w, height), new Rectangle(width * i, 0, w, height), GraphicsUnit.Pixel);
                         }
-                        slice.Save(outDir + "Cut_H" + i + ".Png", ImageFormat.Png);
+                        using (var file = File.Create(outDir + "Cut_H" + i + ".Png"))
+                        {
+                            slice.Save(file, ImageFormat.Png);
+                        }
                     }
                 }
                 return true;

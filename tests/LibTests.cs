@@ -35,7 +35,7 @@ public class LibTests
     [InlineData(true)]
     public void VerifyPdfChecksSignature(bool sm2)
     {
-        byte[] signed = Sign(MinimalPdf(), sm2);
+        byte[] signed = Sign(TestEnv.MinimalPdf(), sm2);
         VerifyPDFResult ok = new AYYESignSDKAPI().VerifyPDF(new MemoryTributary(signed));
         Assert.Equal(1, ok.SignetCount);
         Assert.True(ok.PDFSignetInfos[0].isVerify);
@@ -63,31 +63,6 @@ public class LibTests
         APIReturn ret = new ESignetHelper().TimesSignSuccess(5001, 1001, "KS1001", 1000);
         Assert.NotEqual(ErrorCode.成功, ret.Code);
         Assert.Contains("次数不足", ret.Msg);
-    }
-
-    // A one-page PDF whose content draws a square, written with its cross-reference table.
-    private static byte[] MinimalPdf()
-    {
-        string content = "0 0 1 rg 10 10 50 50 re f";
-        string[] objects =
-        {
-            "<< /Type /Catalog /Pages 2 0 R >>",
-            "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 300] /Contents 4 0 R >>",
-            "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream"
-        };
-        var pdf = new StringBuilder("%PDF-1.4\n");
-        var offsets = new List<int>();
-        for (int i = 0; i < objects.Length; i++)
-        {
-            offsets.Add(pdf.Length);
-            pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
-        }
-        int xref = pdf.Length;
-        pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
-        offsets.ForEach(o => pdf.Append(o.ToString("D10")).Append(" 00000 n \n"));
-        pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-        return Encoding.ASCII.GetBytes(pdf.ToString());
     }
 
     private static byte[] Sign(byte[] pdf, bool sm2)

@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Collections.Generic;
+using System.Linq;
 using UKey;
 using Xunit;
 
@@ -37,28 +38,31 @@ public class TestEnv : IDisposable
         Environment.SetEnvironmentVariable("UKEY_DIR", UKeyDir);
     }
 
-    // A one-page PDF whose content draws a square, written with its cross-reference table.
-    public static byte[] MinimalPdf()
+    // A PDF of 300 x 300 pages whose content draws a square, written with its cross-reference table.
+    public static byte[] MinimalPdf(int pages = 1)
     {
         string content = "0 0 1 rg 10 10 50 50 re f";
-        string[] objects =
+        var objects = new List<string>
         {
             "<< /Type /Catalog /Pages 2 0 R >>",
-            "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 300] /Contents 4 0 R >>",
-            "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream"
+            "<< /Type /Pages /Kids [" + string.Join(" ", Enumerable.Range(0, pages).Select(i => 3 + 2 * i + " 0 R")) + "] /Count " + pages + " >>"
         };
+        for (int i = 0; i < pages; i++)
+        {
+            objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 300] /Contents " + (4 + 2 * i) + " 0 R >>");
+            objects.Add("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
+        }
         var pdf = new StringBuilder("%PDF-1.4\n");
         var offsets = new List<int>();
-        for (int i = 0; i < objects.Length; i++)
+        for (int i = 0; i < objects.Count; i++)
         {
             offsets.Add(pdf.Length);
             pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
         }
         int xref = pdf.Length;
-        pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
+        pdf.Append("xref\n0 ").Append(objects.Count + 1).Append("\n0000000000 65535 f \n");
         offsets.ForEach(o => pdf.Append(o.ToString("D10")).Append(" 00000 n \n"));
-        pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+        pdf.Append("trailer\n<< /Size ").Append(objects.Count + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
         return Encoding.ASCII.GetBytes(pdf.ToString());
     }
 

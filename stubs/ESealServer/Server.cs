@@ -105,7 +105,7 @@ namespace ESealServer
                     JToken data;
                     lock (_lock)
                     {
-                        data = Dispatch(path, JObject.Parse(Encoding.UTF8.GetString(body)));
+                        data = Dispatch(path, ReadBody(request.ContentType, body));
                     }
                     answer = new JObject { ["code"] = 0, ["msg"] = "成功", ["data"] = data ?? JValue.CreateNull() };
                 }
@@ -117,6 +117,23 @@ namespace ESealServer
             }
             Console.WriteLine(request.HttpMethod + " " + path + " -> " + (reply.Length > 160 ? reply.Substring(0, 160) + "..." : reply));
             Send(context.Response, status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(reply));
+        }
+
+        // PDFAPIHelper.Post and postMessage send form fields (a=b&c=d, values as they are); the other calls send JSON.
+        private static JObject ReadBody(string contentType, byte[] body)
+        {
+            string text = Encoding.UTF8.GetString(body);
+            if (contentType == null || !contentType.StartsWith("application/x-www-form-urlencoded"))
+            {
+                return JObject.Parse(text);
+            }
+            var form = new JObject();
+            foreach (string pair in text.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] kv = pair.Split(new[] { '=' }, 2);
+                form[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
+            }
+            return form;
         }
 
         private static void Send(HttpListenerResponse response, int status, string contentType, byte[] bytes)

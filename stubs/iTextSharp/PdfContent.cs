@@ -86,7 +86,8 @@ namespace iTextSharp.text.pdf
 
         public static BaseFont CreateFont(string name, string encoding, bool embedded)
         {
-            return new BaseFont(L.BaseFont.CreateFont(name, encoding, embedded));
+            // iTextSharp first asks File.Exists, which Mono's MONO_IOMAP answers false for a relative backslash path.
+            return new BaseFont(L.BaseFont.CreateFont(name.Replace('\\', System.IO.Path.DirectorySeparatorChar), encoding, embedded));
         }
     }
 }

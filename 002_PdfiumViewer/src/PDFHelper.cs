@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using AYYESignSDK;
+using CalneVelESignetSignPDFClient.API;
 using CalneVelESignetSignPDFClient.Common;
 using CalneVelESignetSignPDFClient.Models;
 using CalneVelESignetSignPDFClient.Models.API.ESignet;
@@ -9,7 +10,6 @@ using iTextSharp.Prinera.Common;
 using iTextSharp.Prinera.Key;
 using iTextSharp.text.pdf;
 using iTextSharp.text.pdf.security;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Org.BouncyCastle.X509;
 
@@ -129,47 +129,18 @@ namespace PdfiumViewer
 
         public static SignetList GetSignets(string serverUrl, string adminPhone, string clientId)
         {
-            SignetList list = Post<SignetList>(serverUrl + "/eseal/getSignets", new { adminPhone, clientId }).Data;
+            SignetList list = ESignetHelper.Post<SignetList>(serverUrl, "/eseal/getSignets", new JObject { ["adminPhone"] = adminPhone, ["clientId"] = clientId }).Data;
             return list != null && list.Signets != null ? list : new SignetList { Signets = new List<SignetsItem>() };
         }
 
         public static APIReturnMod<SignetsItem> GetElectronicSignetInfo(string serverUrl, string keySn, string clientId)
         {
-            return Post<SignetsItem>(serverUrl + "/eseal/getSignetInfo", new { keySn, clientId });
+            return ESignetHelper.Post<SignetsItem>(serverUrl, "/eseal/getSignetInfo", new JObject { ["keySn"] = keySn, ["clientId"] = clientId });
         }
 
         public static bool VerifySignPassword(string serverUrl, string keySn, string password, string isAssign, string assignPhone)
         {
-            return Post<JToken>(serverUrl + "/eseal/verifySignPassword", new { keySn, password, isAssign, assignPhone }).Code == ErrorCode.成功;
-        }
-
-        /// <summary>
-        /// Posts the body as JSON and reads the reply {"code","msg","data"}; a failed call gives ErrorCode.失败.
-        /// </summary>
-        private static APIReturnMod<T> Post<T>(string url, object body)
-        {
-            APIReturnMod<T> ret = new APIReturnMod<T>();
-            try
-            {
-                JObject reply = JObject.Parse(HTTPInterface.HttpPost(url, JsonConvert.SerializeObject(body)));
-                ret.Code = (ErrorCode)(int)reply["code"];
-                ret.Msg = (string)reply["msg"];
-                JToken data = reply["data"];
-                if (ret.Code == ErrorCode.成功 && data != null && data.Type != JTokenType.Null)
-                {
-                    ret.Data = data.ToObject<T>();
-                }
-            }
-            catch (Exception ex)
-            {
-                ret.Code = ErrorCode.失败;
-                ret.Msg = ex.Message;
-            }
-            if (ret.Code != ErrorCode.成功)
-            {
-                LogHelper.WriteLog(url + ": " + ret.Msg);
-            }
-            return ret;
+            return ESignetHelper.Post<JToken>(serverUrl, "/eseal/verifySignPassword", new JObject { ["keySn"] = keySn, ["password"] = password, ["isAssign"] = isAssign, ["assignPhone"] = assignPhone }).Code == ErrorCode.成功;
         }
 
         /// <summary>

@@ -62,7 +62,10 @@ namespace CalneVelESignetSignPDFClient.API
             return Convert.FromBase64String(ret.Data);
         }
 
-        private static APIReturnMod<T> Post<T>(string url, string path, JObject body)
+        /// <summary>
+        /// Posts the body as JSON to url + path and reads the reply {"code","msg","data"}; a failed call gives ErrorCode.失败.
+        /// </summary>
+        public static APIReturnMod<T> Post<T>(string url, string path, JObject body)
         {
             var ret = new APIReturnMod<T>();
             try

@@ -1917,6 +1917,7 @@ namespace PdfiumViewer
                 System.Windows.Forms.Application.DoEvents();
                 pbProgress.Value++;
                 TempPDFFileStack.Push(tempPdfFile);
+                RefreshVerify(ms_PDF_souce);
                 if (TempPDFFileStack.Count > 1)
                 {
                     btnRedo.Enabled = true;

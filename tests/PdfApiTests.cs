@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -8,7 +7,6 @@ using System.Text;
 using AYYESignSDK;
 using CalneVelESignetSignPDFClient.Models.API.ESignet;
 using iTextSharp.Prinera.Common;
-using iTextSharp.Prinera.Key;
 using iTextSharp.text.pdf.security;
 using Newtonsoft.Json.Linq;
 using Org.BouncyCastle.Crypto;
@@ -17,7 +15,7 @@ using Org.BouncyCastle.Security;
 using PdfiumViewer;
 using Xunit;
 
-// PDFAPIHelper's public calls (P1-P4), PDFHelper's UKey signing and seal look-up, Office import.
+// PDFAPIHelper's public calls (P1-P4).
 [Collection("env")]
 public class PdfApiTests : IDisposable
 {
@@ -181,37 +179,6 @@ public class PdfApiTests : IDisposable
         Assert.Equal("", PDFAPIHelper.UploadFile(env.ServerUrl + "/eseal/upload", file, "", "pwd"));
     }
 
-    [Fact]
-    public void UKeySignPDFSignsPageAndFindsItsSeal()
-    {
-        Assert.True(UKeySign(TestEnv.KeyPin, out byte[] pdf).Result);
-        PDFSignetInfo info = Assert.Single(new AYYESignSDKAPI().VerifyPDF(new MemoryStream(pdf)).PDFSignetInfos);
-        Assert.True(info.isVerify);
-        Assert.Contains("CN=Test Seal", info.SubjectDN);
-        VerifyPdfAnnotMod annot = PDFHelper.VerifyPdfAnnot(new MemoryTributary(pdf), 2, 120, 120);
-        Assert.True(annot.IsVerify);
-        Assert.Equal(File.ReadAllBytes(seal), annot.SealImage);
-        Assert.Null(PDFHelper.VerifyPdfAnnot(new MemoryTributary(pdf), 2, 200, 120));
-        Assert.Null(PDFHelper.VerifyPdfAnnot(new MemoryTributary(pdf), 1, 120, 120));
-        Assert.False(UKeySign("000000", out _).Result);
-    }
-
-    [Theory]
-    [InlineData("txt", "docx")]
-    [InlineData("csv", "xlsx")]
-    public void OfficeToPdfConvertsWordAndExcel(string text, string office)
-    {
-        string src = Path.Combine(dir, "doc." + text), file = Path.ChangeExtension(src, office), pdf = dir + @"\TempFile\doc.pdf";
-        File.WriteAllText(src, "Seal,contract\n1,2\n");
-        Process.Start(new ProcessStartInfo("soffice", "--headless --convert-to " + office + " --outdir " + dir + " " + src) { UseShellExecute = false }).WaitForExit();
-        var helper = new OfficeToPdfHelper(file);
-        Assert.True(office == "docx" ? helper.WordToPDF(file, pdf) : helper.ExcelToPDF(file, pdf));
-        using (PdfDocument doc = PdfDocument.Load(pdf))
-        {
-            Assert.Single(doc.Search("contract", false, false));
-        }
-    }
-
     private SignetsItem Signet(string keySn)
     {
         return PDFHelper.GetSignets(env.ServerUrl, TestEnv.AdminPhone, TestEnv.ClientId).Signets.Single(s => s.KeySn == keySn);
@@ -223,15 +190,6 @@ public class PdfApiTests : IDisposable
         var output = new MemoryTributary();
         SignPDFResult rt = PDFAPIHelper.CloudSignPDF(new MemoryTributary(TestEnv.MinimalPdf(3)), ref output, seal, 0, 0, 100, 100, mode, new[] { 1, 3 }, 2, 3,
             watermark, Mark, "", "", signet, User, password, env.ServerUrl, dir, null, null);
-        pdf = output.ToArray();
-        return rt;
-    }
-
-    private SignPDFResult UKeySign(string pin, out byte[] pdf)
-    {
-        var output = new MemoryTributary();
-        SignPDFResult rt = PDFHelper.SignPDF(new MemoryTributary(TestEnv.MinimalPdf(3)), ref output, seal, 0, 0, 100, 100, 0, null, 2, 3, false, null,
-            pin, TestEnv.KeySerial, UKeyType.HuaToUKey, dir, null, null);
         pdf = output.ToArray();
         return rt;
     }

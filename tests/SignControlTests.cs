@@ -530,9 +530,9 @@ public class SignControlTests : IDisposable
     }
 
     // Every signature of the PDF, each checked to verify.
-    private List<PDFSignetInfo> Signatures(byte[] pdf = null)
+    private List<PDFSignetInfo> Signatures()
     {
-        VerifyPDFResult result = new AYYESignSDKAPI().VerifyPDF(new MemoryTributary(pdf ?? Pdf()));
+        VerifyPDFResult result = new AYYESignSDKAPI().VerifyPDF(new MemoryTributary(Pdf()));
         Assert.All(result.PDFSignetInfos, s => Assert.True(s.isVerify));
         return result.PDFSignetInfos;
     }

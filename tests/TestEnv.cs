@@ -21,11 +21,7 @@ public class TestEnv : IDisposable
 
     public TestEnv()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Server = ESealServer.Server.Start(port, null);
+        Server = ESealServer.Server.Start(FreePort(), null);
         ServerUrl = Server.Url;
 
         // Mono keeps the configuration it loaded and ignores RefreshSection, so ServerUrl is changed in that loaded configuration.
@@ -36,6 +32,15 @@ public class TestEnv : IDisposable
         UKeyDir = Path.Combine(Path.GetTempPath(), "ukey-" + Guid.NewGuid().ToString("N"));
         SoftToken.Create(UKeyDir, KeySerial, KeyPin, "CN=Test Seal, O=Test Corp");
         Environment.SetEnvironmentVariable("UKEY_DIR", UKeyDir);
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     // A PDF of 300 x 300 pages whose content draws a square, written with its cross-reference table.

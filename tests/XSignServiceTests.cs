@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Net;
-using System.Net.Sockets;
 using AYYESignSDK;
 using iTextSharp.Prinera.Common;
 using Newtonsoft.Json.Linq;
@@ -19,10 +17,7 @@ public class XSignServiceTests : IDisposable
 
     public XSignServiceTests(TestEnv env)
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = TestEnv.FreePort();
         server = XSignService.Program.Start("ws://127.0.0.1:" + port, "/sign");
         client = new WebSocket("ws://127.0.0.1:" + port + "/sign");
         client.OnMessage += (s, e) => replies.Add(e.Data);

@@ -31,16 +31,13 @@ namespace PdfiumViewer
 
         public DevInfoReturn GetDevInfo(UKeyType t)
         {
-            string error;
-            SoftToken token = SoftToken.Open(out error);
+            SoftToken token = SoftToken.Open(out _);
             return token == null ? null : new DevInfoReturn { SerialNumber = token.SerialNumber };
         }
 
         public VerifyPasswordReturn VerifyPassword(string password, UKeyType t)
         {
-            string error;
-            SoftToken token = SoftToken.Open(out error);
-            return new VerifyPasswordReturn { Result = token != null && token.VerifyPin(password) };
+            return new VerifyPasswordReturn { Result = SoftToken.Open(out _)?.VerifyPin(password) == true };
         }
 
         /// <summary>
@@ -48,8 +45,7 @@ namespace PdfiumViewer
         /// </summary>
         public GetUKeyCertificateResp GetUKeyCertificate(string pin, UKeyType t)
         {
-            string error;
-            SoftToken token = SoftToken.Open(out error);
+            SoftToken token = SoftToken.Open(out _);
             return token == null ? null : new GetUKeyCertificateResp { Certificate = new X509Certificate2(token.ExportCertificate()) };
         }
 
@@ -58,9 +54,7 @@ namespace PdfiumViewer
         /// </summary>
         public List<byte[]> ReadSealImages(UKeyType t)
         {
-            string error;
-            SoftToken token = SoftToken.Open(out error);
-            return token == null ? null : token.ReadSealImages();
+            return SoftToken.Open(out _)?.ReadSealImages();
         }
     }
 }

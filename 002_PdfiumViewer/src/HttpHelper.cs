@@ -10,11 +10,7 @@ namespace PdfiumViewer
         /// </summary>
         public void DownFile(string url, string localPath)
         {
-            int cut = localPath.LastIndexOfAny(new[] { '\\', '/' });
-            if (cut > 0)
-            {
-                Directory.CreateDirectory(localPath.Substring(0, cut));
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(localPath.Replace('\\', '/')));
             using (WebClient client = new WebClient())
             {
                 client.DownloadFile(url, localPath);

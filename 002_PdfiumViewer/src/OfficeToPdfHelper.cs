@@ -47,11 +47,7 @@ namespace PdfiumViewer
                 {
                     return false;
                 }
-                int cut = destPdf.LastIndexOfAny(new[] { '\\', '/' });
-                if (cut > 0)
-                {
-                    Directory.CreateDirectory(destPdf.Substring(0, cut));
-                }
+                Directory.CreateDirectory(Path.GetDirectoryName(destPdf.Replace('\\', '/')));
                 File.Copy(pdf, destPdf, true);
                 return true;
             }

@@ -13,7 +13,7 @@ namespace SignHost
     /// </summary>
     public static class Program
     {
-        public static readonly string[] Properties = { "ServerUrl", "KeySN", "AdminAccount", "IsKeySign", "IsUseKeySign", "KeyType" };
+        private static readonly string[] Properties = { "ServerUrl", "KeySN", "AdminAccount", "IsKeySign", "IsUseKeySign", "KeyType" };
 
         public static Form CreateHost(string[] args)
         {

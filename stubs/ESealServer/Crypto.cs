@@ -76,14 +76,8 @@ namespace ESealServer
         // Signs the whole message with the corp's server-held key.
         public string Sign(string corpName, string creditCode, string algorithm, byte[] data)
         {
-            AsymmetricKeyParameter key = Corp(corpName, creditCode).Item1.Private;
-            string name = algorithm.ToUpperInvariant().Contains("SM") ? "SM3withSM2" : algorithm;
-            if ((name == "SM3withSM2") != (key is ECPrivateKeyParameters))
-            {
-                throw new ApplicationException("签名算法与单位证书不符: " + algorithm);
-            }
-            ISigner signer = SignerUtilities.GetSigner(name);
-            signer.Init(true, key);
+            ISigner signer = SignerUtilities.GetSigner(algorithm);
+            signer.Init(true, Corp(corpName, creditCode).Item1.Private);
             signer.BlockUpdate(data, 0, data.Length);
             return Convert.ToBase64String(signer.GenerateSignature());
         }

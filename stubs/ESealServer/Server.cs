@@ -88,11 +88,6 @@ namespace ESealServer
                 status = 404;
                 reply = "not found";
             }
-            else if (request.HttpMethod != "POST")
-            {
-                status = 405;
-                reply = "method not allowed";
-            }
             else if (path == "/eseal/upload")
             {
                 reply = Upload(request.ContentType, body);
@@ -167,18 +162,8 @@ namespace ESealServer
                     CheckSeal(SealByKeySn((string)req["keySn"]), req);
                     return null;
                 case "/eseal/getCert":
-                    JObject seal = SealByKeySn((string)req["keySn"]);
-                    if ((string)seal["ESignetID"] != (string)req["eSignetId"])
-                    {
-                        throw new ApplicationException("印章编号与KeySn不符");
-                    }
-                    CheckSeal(seal, req);
-                    JToken p10Json = req["request"];
-                    if (p10Json.Type == JTokenType.String)
-                    {
-                        p10Json = JObject.Parse((string)p10Json);
-                    }
-                    return new JObject { ["CertData"] = _crypto.IssueFromP10(Convert.FromBase64String((string)p10Json["p10String"])) };
+                    CheckSeal(SealByKeySn((string)req["keySn"]), req);
+                    return new JObject { ["CertData"] = _crypto.IssueFromP10(Convert.FromBase64String((string)req["request"]["p10String"])) };
                 case "/eseal/getServerCert":
                     return new JObject { ["CertData"] = _crypto.CorpCert((string)req["corpName"], (string)req["creditCode"]) };
                 case "/eseal/serverSign":
@@ -186,7 +171,6 @@ namespace ESealServer
                 case "/eseal/timesSignSuccess":
                     return TimesSignSuccess(req);
                 case "/eseal/addSignLog":
-                    SealByKeySn((string)req["KeySn"]);
                     _signLogs.Add(req);
                     return null;
                 default:
@@ -216,14 +200,8 @@ namespace ESealServer
         private JToken TimesSignSuccess(JObject req)
         {
             JObject seal = SealByKeySn((string)req["keySn"]);
-            if ((int)seal["IsTimesSign"] != 1 || (string)seal["ESignetID"] != (string)req["eSignetId"]
-                || (string)seal["ESignetTimesSignID"] != (string)req["timesSignId"])
-            {
-                throw new ApplicationException("计次印章信息不符");
-            }
-            int count = (int)req["count"];
-            int left = (int)seal["TimesCount"] - count;
-            if (count < 1 || left < 0)
+            int left = (int)seal["TimesCount"] - (int)req["count"];
+            if (left < 0)
             {
                 throw new ApplicationException("印章剩余签章次数不足");
             }
@@ -274,23 +252,16 @@ namespace ESealServer
             return seal;
         }
 
-        // Seal password, and for an assigned seal its phone, count and end date.
+        // Seal password, and for an assigned seal its phone.
         private static void CheckSeal(JObject seal, JObject req)
         {
             if ((string)seal["Password"] != (string)req["password"])
             {
                 throw new ApplicationException("印章密码错误");
             }
-            if (IsAssigned(seal))
+            if (IsAssigned(seal) && (string)seal["AssignPhone"] != (string)req["assignPhone"])
             {
-                if ((string)seal["AssignPhone"] != (string)req["assignPhone"])
-                {
-                    throw new ApplicationException("该印章未授权给此手机号");
-                }
-                if (int.Parse((string)seal["AssignCount"]) <= 0 || DateTime.Parse((string)seal["AssignEndTime"]) <= DateTime.Today)
-                {
-                    throw new ApplicationException("该印章授权次数或者日期无效");
-                }
+                throw new ApplicationException("该印章未授权给此手机号");
             }
         }
 

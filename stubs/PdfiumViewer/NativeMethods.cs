@@ -1,6 +1,5 @@
 // Stands in for the PdfiumViewer library: P/Invoke into pdfium (libpdfium.so from bblanchon.PDFium.Linux).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -45,46 +44,8 @@ namespace PdfiumViewer
         // architecture, so the DllImport of "libpdfium.so" then binds to it by its soname.
         private static void LoadLibrary()
         {
-            string preferred;
-            switch (RuntimeInformation.ProcessArchitecture)
-            {
-                case Architecture.Arm64: preferred = "arm64"; break;
-                case Architecture.Arm: preferred = "arm"; break;
-                case Architecture.X86: preferred = "x86"; break;
-                default: preferred = Environment.Is64BitProcess ? "x64" : "x86"; break;
-            }
-            var folders = new List<string> { preferred, "runtimes/linux-" + preferred + "/native", "musl-" + preferred };
-            foreach (string other in new[] { "x64", "arm64", "x86", "arm" })
-            {
-                if (other != preferred)
-                    folders.Add(other);
-            }
-            var bases = new List<string>();
-            try
-            {
-                bases.Add(Path.GetDirectoryName(new Uri(typeof(NativeMethods).Assembly.CodeBase).LocalPath));
-            }
-            catch (Exception)
-            {
-            }
-            bases.Add(Path.GetDirectoryName(typeof(NativeMethods).Assembly.Location));
-            bases.Add(AppDomain.CurrentDomain.BaseDirectory);
-            try
-            {
-                foreach (string dir in bases)
-                {
-                    foreach (string folder in folders)
-                    {
-                        string path = Path.Combine(dir ?? ".", folder, "libpdfium.so");
-                        if (File.Exists(path) && dlopen(path, 0x102) != IntPtr.Zero)
-                            return;
-                    }
-                }
-            }
-            catch (Exception)
-            {
-                // No libdl: leave the lookup to the runtime's own library search.
-            }
+            string arch = RuntimeInformation.ProcessArchitecture.ToString().ToLowerInvariant();
+            dlopen(Path.Combine(Path.GetDirectoryName(typeof(NativeMethods).Assembly.Location), arch, "libpdfium.so"), 0x102);
         }
 
         [DllImport("libdl.so.2")]
@@ -139,7 +100,6 @@ namespace PdfiumViewer
         [DllImport(Lib)] public static extern IntPtr FPDFLink_GetAction(IntPtr link);
         [DllImport(Lib)] public static extern IntPtr FPDFText_LoadPage(IntPtr page);
         [DllImport(Lib)] public static extern void FPDFText_ClosePage(IntPtr textPage);
-        [DllImport(Lib)] public static extern int FPDFText_GetText(IntPtr textPage, int start, int count, byte[] result);
         [DllImport(Lib)] public static extern int FPDFText_CountRects(IntPtr textPage, int start, int count);
         [DllImport(Lib)] public static extern int FPDFText_GetRect(IntPtr textPage, int index, out double left, out double top, out double right, out double bottom);
         [DllImport(Lib)] public static extern IntPtr FPDFText_FindStart(IntPtr textPage, byte[] findWhat, UIntPtr flags, int startIndex);

@@ -200,8 +200,6 @@ namespace PdfiumViewer
                     {
                         int start = NativeMethods.FPDFText_GetSchResultIndex(search);
                         int count = NativeMethods.FPDFText_GetSchCount(search);
-                        var buffer = new byte[(count + 1) * 2];
-                        int written = NativeMethods.FPDFText_GetText(textPage, start, count, buffer);
                         var bounds = new List<PdfRectangle>();
                         int rects = NativeMethods.FPDFText_CountRects(textPage, start, count);
                         for (int i = 0; i < rects; i++)
@@ -209,7 +207,7 @@ namespace PdfiumViewer
                             NativeMethods.FPDFText_GetRect(textPage, i, out double left, out double top, out double right, out double bottom);
                             bounds.Add(new PdfRectangle(page, new RectangleF((float)left, (float)bottom, (float)(right - left), (float)(top - bottom))));
                         }
-                        matches.Add(new PdfMatch(Encoding.Unicode.GetString(buffer, 0, Math.Max(0, written - 1) * 2), page, bounds.AsReadOnly()));
+                        matches.Add(new PdfMatch(page, bounds.AsReadOnly()));
                     }
                     if (search != IntPtr.Zero)
                         NativeMethods.FPDFText_FindClose(search);

@@ -23,14 +23,11 @@ namespace PdfiumViewer
 
     public class PdfMatch
     {
-        public PdfMatch(string text, int page, IList<PdfRectangle> bounds)
+        public PdfMatch(int page, IList<PdfRectangle> bounds)
         {
-            Text = text;
             Page = page;
             Bounds = bounds;
         }
-
-        public string Text { get; }
 
         public int Page { get; }
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Linq;
-using System.Text;
 using Org.BouncyCastle.Asn1.GM;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
@@ -15,7 +13,6 @@ using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
-using Org.BouncyCastle.Utilities.Encoders;
 using Org.BouncyCastle.X509;
 
 namespace UKey
@@ -48,7 +45,7 @@ namespace UKey
         public static SoftToken Open(out string error)
         {
             string dir = DefaultFolder;
-            if (!Directory.Exists(dir) || !File.Exists(Path.Combine(dir, "serial.txt")))
+            if (!File.Exists(Path.Combine(dir, "serial.txt")))
             {
                 error = "未检测到UKey设备";
                 return null;
@@ -59,8 +56,7 @@ namespace UKey
 
         public bool VerifyPin(string pin)
         {
-            string[] parts = File.ReadAllText(Path.Combine(folder, "pin.txt")).Trim().Split(':');
-            return pin != null && parts.Length == 2 && HashPin(Hex.Decode(parts[0]), pin) == parts[1];
+            return pin == File.ReadAllText(Path.Combine(folder, "pin.txt"));
         }
 
         public byte[] ExportCertificate()
@@ -109,22 +105,14 @@ namespace UKey
             certGen.SetPublicKey(pair.Public);
             X509Certificate cert = certGen.Generate(new Asn1SignatureFactory("1.2.156.10197.1.501", pair.Private, random));
 
-            byte[] salt = new byte[16];
-            random.NextBytes(salt);
             File.WriteAllBytes(Path.Combine(folder, "key.p8"), PrivateKeyInfoFactory.CreatePrivateKeyInfo(pair.Private).GetDerEncoded());
             File.WriteAllBytes(Path.Combine(folder, "cert.der"), cert.GetEncoded());
-            File.WriteAllText(Path.Combine(folder, "pin.txt"), Hex.ToHexString(salt) + ":" + HashPin(salt, pin));
+            File.WriteAllText(Path.Combine(folder, "pin.txt"), pin);
             File.WriteAllText(Path.Combine(folder, "serial.txt"), serialNumber);
             using (var bmp = new Bitmap(120, 120, PixelFormat.Format32bppArgb))
             {
                 bmp.Save(Path.Combine(folder, "seal0.png"), ImageFormat.Png);
             }
-        }
-
-        private static string HashPin(byte[] salt, string pin)
-        {
-            byte[] input = salt.Concat(Encoding.UTF8.GetBytes(pin)).ToArray();
-            return Hex.ToHexString(DigestUtilities.CalculateDigest("SHA256", input));
         }
     }
 }

@@ -1,8 +1,6 @@
 // Stands in for iTextSharp 5 (iTextSharp.text.pdf): PDF objects, each holding the iTextSharp.LGPLv2.Core object.
 extern alias lgpl;
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using L = lgpl::iTextSharp.text.pdf;
 
 namespace iTextSharp.text.pdf
@@ -15,14 +13,6 @@ namespace iTextSharp.text.pdf
         {
             Core = core;
         }
-
-        public bool IsIndirect() => Core.IsIndirect();
-
-        public bool IsDictionary() => Core.IsDictionary();
-
-        public bool IsStream() => Core.IsStream();
-
-        public override string ToString() => Core.ToString();
 
         internal static PdfObject Wrap(L.PdfObject o)
         {
@@ -52,8 +42,6 @@ namespace iTextSharp.text.pdf
         public static readonly PdfName RECT = new PdfName("Rect");
         public static readonly PdfName CONTENTS = new PdfName("Contents");
         public static readonly PdfName BYTERANGE = new PdfName("ByteRange");
-        public static readonly PdfName M = new PdfName("M");
-        public static readonly PdfName NAME = new PdfName("Name");
         public static readonly PdfName T = new PdfName("T");
 
         public PdfName(string name) : base(new L.PdfName(name))
@@ -135,8 +123,6 @@ namespace iTextSharp.text.pdf
 
         public PdfObject Get(PdfName key) => Wrap(D.Get(key.N));
 
-        public PdfDictionary GetAsDict(PdfName key) => (PdfDictionary)Wrap(D.GetAsDict(key.N));
-
         public PdfArray GetAsArray(PdfName key) => (PdfArray)Wrap(D.GetAsArray(key.N));
 
         public PdfString GetAsString(PdfName key) => (PdfString)Wrap(D.GetAsString(key.N));
@@ -144,10 +130,6 @@ namespace iTextSharp.text.pdf
         public PdfName GetAsName(PdfName key) => (PdfName)Wrap(D.GetAsName(key.N));
 
         public PdfNumber GetAsNumber(PdfName key) => (PdfNumber)Wrap(D.GetAsNumber(key.N));
-
-        public ICollection<PdfName> Keys => D.Keys.Select(k => new PdfName(k)).ToList();
-
-        public bool Contains(PdfName key) => D.Contains(key.N);
     }
 
     public class PdfArray : PdfObject
@@ -159,8 +141,6 @@ namespace iTextSharp.text.pdf
         private L.PdfArray A => (L.PdfArray)Core;
 
         public int Size => A.Size;
-
-        public PdfObject GetPdfObject(int idx) => Wrap(A[idx]);
 
         public PdfNumber GetAsNumber(int idx) => (PdfNumber)Wrap(A.GetAsNumber(idx));
 

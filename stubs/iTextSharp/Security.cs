@@ -40,8 +40,7 @@ namespace iTextSharp.text.pdf.security
 
     public enum CryptoStandard
     {
-        CMS,
-        CADES
+        CMS
     }
 
     public class PrivateKeySignature : IExternalSignature

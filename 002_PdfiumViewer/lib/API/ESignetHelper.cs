@@ -11,7 +11,7 @@ namespace CalneVelESignetSignPDFClient.API
     // The client's calls to the e-seal server (ESEAL_API.md).
     public class ESignetHelper
     {
-        public static string ServerUrl
+        private static string ServerUrl
         {
             get { return ConfigurationManager.AppSettings["ServerUrl"]; }
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
+using iTextSharp.Prinera.Common;
 using iTextSharp.text.pdf;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
@@ -40,15 +40,9 @@ namespace AYYESignSDK
     // Offline check of every signature of a PDF: the CMS in /Contents against the bytes of /ByteRange.
     public class AYYESignSDKAPI
     {
-        private static readonly PdfName SignId = new PdfName("SignId");
-
         public VerifyPDFResult VerifyPDF(Stream pdf)
         {
             var ms = new MemoryStream();
-            if (pdf.CanSeek)
-            {
-                pdf.Seek(0, SeekOrigin.Begin);
-            }
             pdf.CopyTo(ms);
             byte[] file = ms.ToArray();
             var reader = new PdfReader(file);
@@ -56,7 +50,7 @@ namespace AYYESignSDK
             foreach (string name in reader.AcroFields.GetSignatureNames())
             {
                 PdfDictionary sig = reader.AcroFields.GetSignatureDictionary(name);
-                var info = new PDFSignetInfo { SignetID = name, SignDate = ParsePdfDate(sig.GetAsString(PdfName.M)) };
+                var info = new PDFSignetInfo { SignetID = name };
                 try
                 {
                     info.isVerify = Check(file, sig, info);
@@ -131,7 +125,7 @@ namespace AYYESignSDK
                 for (int i = 0; annots != null && i < annots.Size; i++)
                 {
                     PdfDictionary annot = annots.GetAsDict(i);
-                    bool seal = Text(annot?.GetAsString(SignId)) == name;
+                    bool seal = Text(annot?.GetAsString(ESealName.SignId)) == name;
                     if (seal || (info.Rect == null && Text(annot?.GetAsString(PdfName.T)) == name))
                     {
                         PdfArray r = annot.GetAsArray(PdfName.RECT);
@@ -155,15 +149,6 @@ namespace AYYESignSDK
         private static string Text(PdfString s)
         {
             return s?.ToUnicodeString();
-        }
-
-        // A PDF date "D:YYYYMMDDHHmmSS..." (the time zone is ignored).
-        private static DateTime ParsePdfDate(PdfString s)
-        {
-            string digits = new string((Text(s) ?? "").Replace("D:", "").TakeWhile(char.IsDigit).Take(14).ToArray());
-            DateTime date;
-            DateTime.TryParseExact(digits, new[] { "yyyyMMddHHmmss", "yyyyMMddHHmm", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
-            return date;
         }
     }
 }

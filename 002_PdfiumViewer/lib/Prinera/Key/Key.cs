@@ -21,18 +21,9 @@ namespace iTextSharp.Prinera.Key
         // SM3withSM2 signature (DER r,s); null when the key is missing or the pin is wrong.
         public byte[] SignedData { get; set; }
 
-        public string Message { get; set; }
-
         internal static SignedDataResp Sign(string pin, byte[] data)
         {
-            string error;
-            SoftToken token = SoftToken.Open(out error);
-            if (token == null)
-            {
-                return new SignedDataResp { Message = error };
-            }
-            byte[] signature = token.SignData(pin, data);
-            return new SignedDataResp { SignedData = signature, Message = signature == null ? "UKey密码错误" : null };
+            return new SignedDataResp { SignedData = SoftToken.Open(out _)?.SignData(pin, data) };
         }
     }
 

@@ -80,11 +80,16 @@ public class PdfApiTests : IDisposable
         SignetsItem signet = Signet("KS1003");
         Assert.True(CloudSign(signet, Passwords["KS1003"], 0, false, out _).Result);
         Assert.Equal("2", signet.AssignCount);
+        // A signing that signs nothing (a mode with no case) uses none of the grant.
+        Assert.False(CloudSign(signet, Passwords["KS1003"], 5, false, out _).Result);
+        Assert.Equal("2", signet.AssignCount);
         signet.AssignCount = "0";
         Refused(CloudSign(signet, Passwords["KS1003"], 0, false, out _), "授权次数或者日期无效");
         signet.AssignCount = "2";
         signet.AssignEndTime = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
         Refused(CloudSign(signet, Passwords["KS1003"], 0, false, out _), "授权次数或者日期无效");
+        signet.AssignEndTime = "";
+        Assert.NotEmpty(CloudSign(signet, Passwords["KS1003"], 0, false, out _).Message);
         Refused(CloudSign(Signet("KS1001"), "000000", 0, false, out _), "印章密码错误");
     }
 
@@ -130,7 +135,7 @@ public class PdfApiTests : IDisposable
     }
 
     [Theory]
-    [InlineData("KS1001", "SHA1withRSA")]
+    [InlineData("KS1001", "SHA256withRSA")]
     [InlineData("KS1003", "SM3withSM2")]
     [InlineData("KS1002", null)]
     public void BuildParameterMakesP10ForSealKey(string keySn, string algorithm)
@@ -164,9 +169,16 @@ public class PdfApiTests : IDisposable
         string url = env.ServerUrl + "/eseal/getSignetInfo";
         JObject reply = JObject.Parse(PDFAPIHelper.Post(url, new Dictionary<string, string> { ["keySn"] = "KS1002", ["clientId"] = TestEnv.ClientId }));
         Assert.Equal("测试集团公章", (string)reply["data"]["SignetName"]);
+        // A value is sent whole, '&' and '=' included.
+        reply = JObject.Parse(PDFAPIHelper.Post(url, new Dictionary<string, string> { ["keySn"] = "KS1002", ["clientId"] = TestEnv.ClientId + "&keySn=KS1001" }));
+        Assert.Contains(TestEnv.ClientId + "&keySn=KS1001", (string)reply["msg"]);
         reply = JObject.Parse(PDFAPIHelper.postMessage(url, "keySn=KS1001&clientId=" + TestEnv.ClientId + "&"));
         Assert.Equal("测试公司合同专用章", (string)reply["data"]["SignetName"]);
-        Assert.Contains("refused", PDFAPIHelper.postMessage("http://127.0.0.1:1/", "a=b"), StringComparison.OrdinalIgnoreCase);
+        // A long reply of Chinese text reads the same as through Post.
+        string signets = env.ServerUrl + "/eseal/getSignets";
+        Assert.Equal(PDFAPIHelper.Post(signets, new Dictionary<string, string> { ["adminPhone"] = TestEnv.AdminPhone, ["clientId"] = TestEnv.ClientId }),
+            PDFAPIHelper.postMessage(signets, "adminPhone=" + TestEnv.AdminPhone + "&clientId=" + TestEnv.ClientId));
+        Assert.Equal("", PDFAPIHelper.postMessage("http://127.0.0.1:1/", "a=b"));
     }
 
     [Fact]

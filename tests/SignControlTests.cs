@@ -55,15 +55,31 @@ public class SignControlTests : IDisposable
     [Fact]
     public void OpenDialogOpensAndVerifiesInBackground()
     {
-        Open(null);
+        string first = WritePdf(), second = WritePdf();
+        Open(first, "KeySN=KS1002");
+        Sign(0, 300, 400, ("txtPassWord", "222222"), ("btnOK", null));
+        Pump(() => !Verifying);
         object verified = Field(control, "_verifyResult");
-        answers.Enqueue(PickFile(WritePdf()));
+        answers.Enqueue(PickFile(second));
         Click("mnOpen");
         Assert.Equal(3, control.Document.PageCount);
         Assert.True(control.Renderer.Visible && Item<ToolStripItem>("btnSign").Enabled);
         Assert.Equal("1", Item<ToolStripTextBox>("txtPageNum").Text);
         Pump(() => !Verifying && Field(control, "_verifyResult") != verified);
         Assert.Empty(messages);
+
+        // Undo after the first signing of a file opened here, or by OpenFile after another file, gives back that file.
+        Sign(0, 300, 400, ("txtPassWord", "222222"), ("btnOK", null));
+        Click("btnRedo");
+        Assert.Equal(File.ReadAllBytes(second), Pdf());
+        IPdfDocument shown = control.Document;
+        Assert.True(control.OpenFile(first, ""));
+        Assert.Null(shown.GetInformation());
+        Sign(0, 300, 400, ("txtPassWord", "222222"), ("btnOK", null));
+        Click("btnRedo");
+        Click("btnRedo");
+        Assert.Equal(File.ReadAllBytes(first), Pdf());
+        Assert.Equal(3, messages.Count);
     }
 
     [Fact]
@@ -72,7 +88,8 @@ public class SignControlTests : IDisposable
         string file = WritePdf("secret");
         Open(WritePdf());
         Assert.False(control.OpenFile(file, "wrong"));
-        Assert.True(control.OpenFile(file, "secret"));
+        using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            Assert.True(control.OpenFile(file, "secret"));
         Assert.Equal(3, control.Document.PageCount);
         Assert.Equal(File.ReadAllBytes(file), Pdf());
     }
@@ -86,6 +103,9 @@ public class SignControlTests : IDisposable
         Assert.True(control.OpenFileFromUrl(env.ServerUrl + "/files/" + folder + "/doc.pdf"));
         Assert.Equal(File.ReadAllBytes(file), Pdf());
         Assert.Equal(3, control.Document.PageCount);
+        File.WriteAllText(file, "not a PDF");
+        folder = PDFAPIHelper.UploadFile(env.ServerUrl + "/eseal/upload", file, "bad.pdf", "");
+        Assert.False(control.OpenFileFromUrl(env.ServerUrl + "/files/" + folder + "/bad.pdf"));
     }
 
     [Theory]
@@ -108,14 +128,19 @@ public class SignControlTests : IDisposable
     public void SaveWritesTheShownPdf()
     {
         Open(WritePdf());
-        string first = Path.Combine(dir, "menu.pdf"), second = Path.Combine(dir, "call.pdf");
+        string first = Path.Combine(dir, "menu.pdf"), second = "call-" + Guid.NewGuid().ToString("N") + ".pdf";
         answers.Enqueue(PickFile(first));
         Click("mnSave");
         Assert.Equal(Pdf(), File.ReadAllBytes(first));
+        // Save, which a page's script calls, writes only inside the control's folder.
         Assert.True(control.Save(second));
-        Assert.Equal(Pdf(), File.ReadAllBytes(second));
-        Assert.False(control.Save(Path.Combine(dir, "missing", "x.pdf")));
-        Assert.Equal(PdfiumViewer.Properties.Resources.SaveAsFailedText, Assert.Single(messages));
+        Assert.Equal(Pdf(), File.ReadAllBytes(Field(control, "_tempFolder") + "/" + second));
+        File.Delete(Field(control, "_tempFolder") + "/" + second);
+        Assert.False(control.Save("missing/x.pdf"));
+        Assert.False(control.Save(Path.Combine(dir, "call.pdf")));
+        Assert.False(control.Save("../call.pdf"));
+        Assert.False(File.Exists(Path.Combine(dir, "call.pdf")));
+        Assert.Equal(3, messages.Count(m => m == PdfiumViewer.Properties.Resources.SaveAsFailedText));
     }
 
     [Fact]
@@ -223,6 +248,24 @@ public class SignControlTests : IDisposable
         Assert.Equal(3, pages.Length);
         var image = (Bitmap)pages[0].Image;
         Assert.Contains(Enumerable.Range(0, image.Height / 4), y => Enumerable.Range(0, image.Width).Any(x => image.GetPixel(x, y).R < 128));
+
+        // A printer that fails is told, not passed over.
+        answers.Enqueue(form =>
+        {
+            var dialog = (PrintDialog)Field(form, "owner");
+            dialog.Document.PrintController = new UnavailablePrinter();
+            ((Button)Field(dialog, "accept_button")).PerformClick();
+        });
+        Click("_printButton");
+        Assert.Single(messages);
+    }
+
+    private class UnavailablePrinter : StandardPrintController
+    {
+        public override void OnStartPrint(PrintDocument document, PrintEventArgs e)
+        {
+            throw new InvalidPrinterException(document.PrinterSettings);
+        }
     }
 
     [Theory]
@@ -245,6 +288,21 @@ public class SignControlTests : IDisposable
         for (int page = 1; page <= 3; page++)
             Assert.Equal(pages.Contains(page.ToString()), SealAt(page, x, y));
         Assert.False(Item<ToolStripItem>("btnStop").Enabled);
+    }
+
+    // A page range that is not "A-B" with 1 <= A <= B <= pages is refused, and Cancel then signs nothing.
+    [Fact]
+    public void PageRangeMistakesKeepTheDialogOpen()
+    {
+        Open(WritePdf(), "KeySN=KS1002");
+        var steps = new List<(string, string)> { ("txtPassWord", "222222") };
+        foreach (string range in new[] { "1-3-x", "0-2", "3-1" })
+            steps.AddRange(new[] { ("chkMulSign", null), ("txtchkMulSignPages", range), ("btnOK", (string)null) });
+        steps.Add(("btnCancel", null));
+        answers.Enqueue(Dialog(steps.ToArray()));
+        Click("btnSign");
+        Assert.Equal(new[] { "设置失败", "设置开始页范围有误", "设置终止页范围有误" }.Select(m => "多页连续签章" + m), messages.Select(m => m.Split('，')[0]));
+        Assert.False(Item<ToolStripItem>("btnStop").Enabled || control.Renderer.IsSigning);
     }
 
     [Fact]
@@ -320,6 +378,23 @@ public class SignControlTests : IDisposable
         Assert.True(control.OpenFile(tampered, ""));
         Click("mnOfflineVerify");
         Assert.Equal(1, list.Items.Cast<ListViewItem>().Single().ImageIndex);
+
+        // A signer's name without a CN part is listed whole.
+        string token = Path.Combine(dir, "token"), signed = Path.Combine(dir, "nocn.pdf");
+        UKey.SoftToken.Create(token, TestEnv.KeySerial, TestEnv.KeyPin, "O=No Name Corp");
+        Environment.SetEnvironmentVariable("UKEY_DIR", token);
+        try
+        {
+            var request = new JObject { { "pdf", Convert.ToBase64String(File.ReadAllBytes(WritePdf())) }, { "pin", TestEnv.KeyPin }, { "page", 1 }, { "x", 50 }, { "y", 60 } };
+            File.WriteAllBytes(signed, Convert.FromBase64String((string)JObject.Parse(new XSignService.SignApi().Handle(request.ToString()))["pdf"]));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UKEY_DIR", env.UKeyDir);
+        }
+        Assert.True(control.OpenFile(signed, ""));
+        Click("btnVerify");
+        Assert.Equal("O=No Name Corp", list.Items.Cast<ListViewItem>().Single().Text);
     }
 
     [Fact]
@@ -361,6 +436,25 @@ public class SignControlTests : IDisposable
         Assert.All(items, i => Assert.False(i.Available));
         control.EnableToolBardItems("btnSign;btnVerify", 3);
         Assert.All(items, i => Assert.True(i.Available));
+    }
+
+    // What COM registration left under the class key (the Control key, InprocServer32's CodeBase) goes at unregistering.
+    [Fact]
+    public void UnregisterClassRemovesControlAndCodeBase()
+    {
+        string key = @"CLSID\{" + Guid.NewGuid() + "}";
+        using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(key))
+        {
+            k.CreateSubKey("Control").Close();
+            k.CreateSubKey("InprocServer32").SetValue("CodeBase", "file:///SignControl.dll");
+        }
+        SignControl.UnregisterClass(@"HKEY_CLASSES_ROOT\" + key);
+        using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key))
+        {
+            Assert.Null(k.OpenSubKey("Control"));
+            Assert.Null(k.OpenSubKey("InprocServer32").GetValue("CodeBase"));
+        }
+        Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree(key);
     }
 
     [Fact]

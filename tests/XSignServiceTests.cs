@@ -56,6 +56,12 @@ public class XSignServiceTests : IDisposable
         JObject reply = JObject.Parse(Send(Request("000000")));
         Assert.NotEqual(0, (int)reply["code"]);
         Assert.Null((string)reply["pdf"]);
+        // A request that was read but fails in signing (its pdf is not base64) still gets an error.
+        JObject request = JObject.Parse(Request(TestEnv.KeyPin));
+        request["pdf"] = "not base64";
+        reply = JObject.Parse(Send(request.ToString()));
+        Assert.NotEqual(0, (int)reply["code"]);
+        Assert.Null((string)reply["pdf"]);
         string none;
         client.Send("not json");
         Assert.False(replies.TryTake(out none, TimeSpan.FromSeconds(2)));

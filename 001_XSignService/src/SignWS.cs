@@ -23,8 +23,8 @@ namespace XSignService
             }
             catch (Exception ex)
             {
-                // On failure only the message is logged, and the caller gets no reply.
-                Serilog.Log.Error(ex.Message);
+                // A request that cannot be read is logged with its stack, and the caller gets no reply.
+                Serilog.Log.Error(ex, ex.Message);
             }
         }
     }

@@ -131,7 +131,7 @@ namespace PdfiumViewer
 
                         break;
                  }
-                if (bool.Parse(signet.IsAssign))//判断是否授权，若是则需要减去1次
+                if (rt.Result && bool.Parse(signet.IsAssign))//判断是否授权，若是则需要减去1次
                 {
                     signet.AssignCount =(int.Parse(signet.AssignCount)-1).ToString();
 
@@ -140,8 +140,9 @@ namespace PdfiumViewer
                 return rt;
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                rt.Message = ex.Message;
                 return rt;
             }
         }
@@ -911,7 +912,7 @@ namespace PdfiumViewer
                 default:
                     var mRsa = new RsaKeyGenerationParameters(Org.BouncyCastle.Math.BigInteger.ValueOf(0x10001), new SecureRandom(), 2048, 25);
                     gen.Init(mRsa);
-                    sa = "SHA1withRSA";
+                    sa = "SHA256withRSA";
                     break;
             }
             var pair = gen.GenerateKeyPair();
@@ -969,24 +970,18 @@ namespace PdfiumViewer
                     {
                     }
 
-                    using (Stream stream = response.GetResponseStream())
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
                     {
-                        byte[] buffer = new byte[1024];
-
-                        int readCount;
-                        while ((readCount = stream.Read(buffer, 0, buffer.Length)) > 0)
-                        {
-                            retString += Encoding.UTF8.GetString(buffer, 0, readCount);
-                        }
+                        retString = reader.ReadToEnd();
                     }
 
                     response.Close();
                 }
                 return retString;//读取数据 
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                return ee.Message;
+                return string.Empty;
             }
         }
 
@@ -1004,7 +999,7 @@ namespace PdfiumViewer
             {
                 if (i > 0)
                     builder.Append("&");
-                builder.AppendFormat("{0}={1}", item.Key, item.Value);
+                builder.AppendFormat("{0}={1}", Uri.EscapeDataString(item.Key), Uri.EscapeDataString(item.Value));
                 i++;
             }
             byte[] data = Encoding.UTF8.GetBytes(builder.ToString());
@@ -1055,7 +1050,7 @@ namespace PdfiumViewer
                 case "RSA":
                 default:
                     Algorithm = "RSA";
-                    method = "SHA1";//2048 RSA必须用SHA1
+                    method = "SHA256";//2048 RSA用SHA256
                     break;
             }
             var p10 = GenerateP10(_signet,out dn,out pair, Algorithm);
@@ -1090,7 +1085,7 @@ namespace PdfiumViewer
             FileStream fs = new FileStream(fileNamePath, FileMode.Open, FileAccess.Read);
             BinaryReader r = new BinaryReader(fs);
             string strBoundary = "----------" + DateTime.Now.Ticks.ToString("x");
-            byte[] boundaryBytes = Encoding.ASCII.GetBytes("\r\n--" + strBoundary + "\r\n");
+            byte[] boundaryBytes = Encoding.ASCII.GetBytes("\r\n--" + strBoundary + "--\r\n");
             StringBuilder sb = new StringBuilder();
             sb.Append("--");
             sb.Append(strBoundary);
@@ -1115,7 +1110,7 @@ namespace PdfiumViewer
             webrequest.AllowWriteStreamBuffering = false;
             webrequest.Timeout = 300 * 1000;
             webrequest.ContentType = "multipart/form-data; boundary=" + strBoundary;
-            Stream stream;
+            Stream stream = null;
             long length = fs.Length + bytevalues.Length + boundaryBytes.Length;
             long fileLength = fs.Length;
             webrequest.ContentLength = length;
@@ -1146,6 +1141,7 @@ namespace PdfiumViewer
                 string sReturnString = sr.ReadLine();
                 s.Close();
                 sr.Close();
+                response.Close();
                 FileReturnInfo info = JsonConvert.DeserializeObject<FileReturnInfo>(sReturnString);
                 if (info.msg == "上传成功")
                 {
@@ -1165,6 +1161,8 @@ namespace PdfiumViewer
             {
                 fs.Close();
                 r.Close();
+                if (stream != null)
+                    stream.Close();
             }
         }
     }

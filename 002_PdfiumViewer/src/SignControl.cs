@@ -96,7 +96,7 @@ namespace PdfiumViewer
         private static VerifyPDFResult verifyPDFResult;
         private static List<IList<PdfRectangle>> _bounds = new List<IList<PdfRectangle>>();
         private static VerifyPDFResult _verifyResult = new VerifyPDFResult();
-        private static bool _isVerifying = false;
+        private static volatile bool _isVerifying = false;
         private static System.Windows.Forms.Cursor _verifyCursor = null;
         private System.ComponentModel.IContainer components = null;
 
@@ -155,8 +155,9 @@ namespace PdfiumViewer
             // Next open up InprocServer32
             RegistryKey inprocServer32 = k.OpenSubKey("InprocServer32", true);
 
-            // And delete the CodeBase key, again not throwing if missing 
-            k.DeleteSubKey("CodeBase", false);
+            // And delete the CodeBase value, again not throwing if missing 
+            inprocServer32.DeleteValue("CodeBase", false);
+            inprocServer32.Close();
 
             // Finally close the main key
             k.Close();
@@ -697,6 +698,10 @@ namespace PdfiumViewer
         {
             try
             {
+                // A page's script may call this: the file is kept inside the control's folder.
+                fileName = Path.GetFullPath(Path.Combine(_tempFolder, fileName));
+                if (!fileName.StartsWith(Path.GetFullPath(_tempFolder) + Path.DirectorySeparatorChar))
+                    throw new UnauthorizedAccessException(fileName);
                 FileStream fs = new FileStream(fileName, FileMode.Create);
 
                 byte[] bytes = ms_PDF_souce.ToArray();
@@ -740,8 +745,9 @@ namespace PdfiumViewer
                         if (printDialog.Document.PrinterSettings.FromPage <= _document.PageCount)
                             printDialog.Document.Print();
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        MessageBox.Show(ex.Message, "系统错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
 
                 }
@@ -795,7 +801,7 @@ namespace PdfiumViewer
 
                 try
                 {
-                    fs = new FileStream(sourcePdfFile, FileMode.Open);
+                    fs = new FileStream(sourcePdfFile, FileMode.Open, FileAccess.Read);
                 }
                 catch (Exception ee)
                 {
@@ -820,6 +826,8 @@ namespace PdfiumViewer
                 pnMask.Visible = false;
                 _renderer.Zoom = 1;
 
+                if (TempPDFFileStack.Count > 0)
+                    TempPDFFileStack.Clear();
                 TempPDFFileStack.Push(od.FileName);
 
                 double widthRate = _document.PageSizes[0].Width / 595;
@@ -865,9 +873,6 @@ namespace PdfiumViewer
                 txtPageNum.Text = "1";
                 mnRedo.Enabled = false;
 
-                if (TempPDFFileStack.Count > 0)
-                    TempPDFFileStack.Clear();
-
                 RefreshVerify(ms_PDF_souce);
             }
         }
@@ -894,7 +899,7 @@ namespace PdfiumViewer
 
                 try
                 {
-                    fs = new FileStream(sourcePdfFile, FileMode.Open);
+                    fs = new FileStream(sourcePdfFile, FileMode.Open, FileAccess.Read);
                 }
                 catch (Exception ee)
                 {
@@ -911,16 +916,20 @@ namespace PdfiumViewer
 
                 fs.Dispose();
 
+                IPdfDocument previous = Document;
                 if (!string.IsNullOrEmpty(userPassword))
                     Document = (IPdfDocument)PdfDocument.Load(fileName, userPassword);
                 else
                     Document = (IPdfDocument)PdfDocument.Load(fileName);
+                if (previous != null)
+                    previous.Dispose();
                 _document = Document;
                 _renderer.Visible = true;
                 pnMask.Visible = false;
                 _renderer.Zoom = 1;
 
 
+                TempPDFFileStack.Clear();
                 TempPDFFileStack.Push(fileName);
 
                 double widthRate = _document.PageSizes[0].Width / 595;
@@ -974,9 +983,7 @@ namespace PdfiumViewer
 
             http.DownFile(url, tempFileName);
 
-            OpenFile(tempFileName, "");
-
-            return true;
+            return OpenFile(tempFileName, "");
         }
 
         private void _renderer_MouseDown(object sender, MouseEventArgs e)
@@ -1157,6 +1164,7 @@ namespace PdfiumViewer
             g2.DrawLine(new Pen(new SolidBrush(Color.DarkGray)), (int)s.Width - 1, 0, (int)s.Width - 1, 147 * 1 + 10);
             g2.DrawLine(new Pen(new SolidBrush(Color.DarkGray)), 0, 147 * 1 + 10 - 1, (int)s.Width, 147 * 1 + 10 - 1);
             g2.Dispose();
+            f.Dispose(); f0.Dispose(); f1.Dispose(); drawBrush.Dispose(); drawBrush2.Dispose(); p.Dispose(); pTop.Dispose();
             SetVerifyCursor(_bitmap, new Point(0, 0), this, _renderer.Zoom / (4.0 / 3));
         }
 
@@ -1378,11 +1386,15 @@ namespace PdfiumViewer
 
                     ms_PDF_souce = new MemoryTributary(bytes);
 
+                    IPdfDocument previous = Document;
                     Document = (IPdfDocument)PdfDocument.Load(sourcePdfFile);
+                    if (previous != null)
+                        previous.Dispose();
                     _document = Document;
                     _renderer.Visible = true;
                     _renderer.Zoom = 1;
 
+                    TempPDFFileStack.Clear();
                     TempPDFFileStack.Push(sourcePdfFile);
 
                     double widthRate = _document.PageSizes[0].Width / 595;
@@ -1619,6 +1631,7 @@ namespace PdfiumViewer
 
             g.Dispose();
             newSignBitmap.Dispose();
+            cursor.Dispose();
         }
 
         private void SetVerifyCursor(Bitmap cursor, Point hotPoint, SignControl pic, double zoom)
@@ -1641,6 +1654,7 @@ namespace PdfiumViewer
 
             g.Dispose();
             newSignBitmap.Dispose();
+            cursor.Dispose();
         }
         private Bitmap PicSized(String picPath, double zoom)
         {
@@ -2092,7 +2106,7 @@ namespace PdfiumViewer
 
             if (_verifyResult != null)
             {
-                while (_isVerifying) { }
+                while (_isVerifying) { Thread.Sleep(10); }
                 verifyPDFResult = _verifyResult;
             }
             else
@@ -2122,15 +2136,18 @@ namespace PdfiumViewer
                 listViewItem.Name = verifyPDFResult.PDFSignetInfos[i].SignetID;
                 listViewItem.Tag = verifyPDFResult.PDFSignetInfos[i].SignPage;
 
-                string val = verifyPDFResult.PDFSignetInfos[i].SubjectDN.Substring(verifyPDFResult.PDFSignetInfos[i].SubjectDN.IndexOf("CN="));
-
-                if (val.IndexOf(",") > 0)
+                if (verifyPDFResult.PDFSignetInfos[i].SubjectDN.IndexOf("CN=") >= 0)
                 {
-                    val = val.Substring(0, val.IndexOf(","));
-                    listViewItem.Text = val.Substring(val.IndexOf("CN=") + 3);
+                    string val = verifyPDFResult.PDFSignetInfos[i].SubjectDN.Substring(verifyPDFResult.PDFSignetInfos[i].SubjectDN.IndexOf("CN="));
+
+                    if (val.IndexOf(",") > 0)
+                    {
+                        val = val.Substring(0, val.IndexOf(","));
+                        listViewItem.Text = val.Substring(val.IndexOf("CN=") + 3);
+                    }
+                    else
+                        listViewItem.Text = val.Substring(val.IndexOf("CN=") + 3);
                 }
-                else
-                    listViewItem.Text = val.Substring(val.IndexOf("CN=") + 3);
 
                 Font font = new Font("微软雅黑", 9.0f);
                 listViewItem.Font = font;
@@ -2321,11 +2338,15 @@ namespace PdfiumViewer
 
                     ms_PDF_souce = new MemoryTributary(bytes1);
 
+                    IPdfDocument previous = Document;
                     Document = (IPdfDocument)PdfDocument.Load(sourcePdfFile);
+                    if (previous != null)
+                        previous.Dispose();
                     _document = Document;
                     _renderer.Visible = true;
                     _renderer.Zoom = 1;
 
+                    TempPDFFileStack.Clear();
                     TempPDFFileStack.Push(sourcePdfFile);
 
                     double widthRate = _document.PageSizes[0].Width / 595;

@@ -229,15 +229,17 @@ namespace PdfiumViewer
 						this.btnLeft.Enabled = false;
 						this.btnRight.Enabled = true;
 					}
-				    // An empty data array leaves Signets empty, and this index throws
-				    // ArgumentOutOfRangeException. The first seal is shown here regardless of
-				    // _signetIndex.
-				    MemoryStream stream2 = new MemoryStream(Convert.FromBase64String(this._signets.Signets[0].ImpressionBase64));
-				    System.Drawing.Image img = System.Drawing.Image.FromStream(stream2);
-				    stream2.Close();
-				    stream2.Dispose();
-				    this.ShowImage(img);
-				    this.btnOK.Enabled = true;
+				    // An empty data array leaves Signets empty: nothing is shown and OK stays disabled.
+				    // The first seal is shown here regardless of _signetIndex.
+				    if (this._signets.Signets.Count > 0)
+				    {
+				        MemoryStream stream2 = new MemoryStream(Convert.FromBase64String(this._signets.Signets[0].ImpressionBase64));
+				        System.Drawing.Image img = new Bitmap(System.Drawing.Image.FromStream(stream2));
+				        stream2.Close();
+				        stream2.Dispose();
+				        this.ShowImage(img);
+				        this.btnOK.Enabled = true;
+				    }
 				}
 				else
 				{
@@ -251,7 +253,7 @@ namespace PdfiumViewer
 					    {
 					        byte[] bytes = Convert.FromBase64String(this.item.ImpressionBase64);
 					        MemoryStream stream = new MemoryStream(bytes);
-					        System.Drawing.Image img = System.Drawing.Image.FromStream(stream);
+					        System.Drawing.Image img = new Bitmap(System.Drawing.Image.FromStream(stream));
 					        stream.Close();
 					        stream.Dispose();
 					        this.ShowImage(img);
@@ -272,7 +274,7 @@ namespace PdfiumViewer
 					    this.item = this._signets.Signets[this._signetIndex];
 					    byte[] bytes = Convert.FromBase64String(this.item.ImpressionBase64);
 					    MemoryStream stream = new MemoryStream(bytes);
-					    System.Drawing.Image img = System.Drawing.Image.FromStream(stream);
+					    System.Drawing.Image img = new Bitmap(System.Drawing.Image.FromStream(stream));
 					    stream.Close();
 					    stream.Dispose();
 					    this.ShowImage(img);
@@ -405,7 +407,7 @@ namespace PdfiumViewer
 		}
 
 		/// <summary>
-		/// Accepts "A-B" where both parts are integers no greater than PageCount. On success _pages
+		/// Accepts "A-B" where both parts are integers, 1 &lt;= A &lt;= B &lt;= PageCount. On success _pages
 		/// holds the parsed parts, so "2-5" gives [2, 5]. On failure the text is reset to "1-N".
 		/// startPage and endPage are written by TryParse even when validation fails.
 		/// </summary>
@@ -416,7 +418,7 @@ namespace PdfiumViewer
 			{
 				'-'
 			});
-			if (array.Length <= 1)
+			if (array.Length != 2)
 			{
 				MessageBox.Show("多页连续签章设置失败，格式为‘A-B’，A为起始页，B为终止页，请重新设置！", "系统提示", System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
@@ -424,7 +426,7 @@ namespace PdfiumViewer
 			{
 				MessageBox.Show("多页连续签章设置开始页有误，请重新设置！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
-			else if (this.startPage > this.PageCount)
+			else if (this.startPage < 1 || this.startPage > this.PageCount)
 			{
 				MessageBox.Show("多页连续签章设置开始页范围有误，请重新设置！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
@@ -432,7 +434,7 @@ namespace PdfiumViewer
 			{
 				MessageBox.Show("多页连续签章设置终止页有误，请重新设置！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
-			else if (this.endPage > this.PageCount)
+			else if (this.endPage < this.startPage || this.endPage > this.PageCount)
 			{
 				MessageBox.Show("多页连续签章设置终止页范围有误，请重新设置！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
@@ -449,8 +451,6 @@ namespace PdfiumViewer
 				this._pages = new int[array.Length];
 				for (int i = 0; i < array.Length; i++)
 				{
-					// Parts beyond the second are not checked above. int.Parse throws
-					// FormatException on a non-number such as "1-3-x".
 					this._pages[i] = int.Parse(array[i]);
 				}
 			}
@@ -656,7 +656,7 @@ namespace PdfiumViewer
 				}
 			}
 			// These outputs are set before the page settings are re-checked. If a check below
-			// fails, the dialog stays open with _canBeSign and IsSigning already true.
+			// fails, the dialog stays open with _canBeSign and IsSigning reset to false.
 			this._signImage = this.picSign.Image;
 			this._signWidth = this._signImage.Width.ToString();
 			this._signHeight = this._signImage.Height.ToString();
@@ -674,6 +674,7 @@ namespace PdfiumViewer
 				// box was checked.
 				if (!GetMulSignPage())
 				{
+					this._canBeSign = this.IsSigning = false;
 					chkMulSign.Checked = false;
 					return;
 				}
@@ -683,6 +684,7 @@ namespace PdfiumViewer
 			{
 				if (!GetCustomSignPage())
 				{
+					this._canBeSign = this.IsSigning = false;
 					chkMulSign.Checked = false;
 					return;
 				}
@@ -695,6 +697,7 @@ namespace PdfiumViewer
 				if (string.IsNullOrEmpty(this.txtWaterMark.Text))
 				{
 					MessageBox.Show("水印内容不能为空！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					this._canBeSign = this.IsSigning = false;
 					return;
 				}
 				// Answering No keeps the dialog open. chkWatermark is hidden by the designer, so
@@ -702,6 +705,7 @@ namespace PdfiumViewer
 				DialogResult dialogResult3 = MessageBox.Show("水印添加只能在第一次加盖电子印章时使用，否则会导致以前的签章失效，是否确认添加水印？！", "系统提示", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
 				if (dialogResult3 == System.Windows.Forms.DialogResult.No)
 				{
+					this._canBeSign = this.IsSigning = false;
 					return;
 				}
 			}
@@ -855,7 +859,7 @@ namespace PdfiumViewer
 				this.item = this._signets.Signets[this._signetIndex];
 				byte[] bytes = Convert.FromBase64String(this.item.ImpressionBase64);
 				MemoryStream stream = new MemoryStream(bytes);
-				System.Drawing.Image img = System.Drawing.Image.FromStream(stream);
+				System.Drawing.Image img = new Bitmap(System.Drawing.Image.FromStream(stream));
 				stream.Close();
 				stream.Dispose();
 				this.ShowImage(img);
@@ -891,7 +895,7 @@ namespace PdfiumViewer
 				this.item = this._signets.Signets[this._signetIndex];
 				byte[] bytes = Convert.FromBase64String(this.item.ImpressionBase64);
 				MemoryStream stream = new MemoryStream(bytes);
-				System.Drawing.Image img = System.Drawing.Image.FromStream(stream);
+				System.Drawing.Image img = new Bitmap(System.Drawing.Image.FromStream(stream));
 				stream.Close();
 				stream.Dispose();
 				this.ShowImage(img);

@@ -114,7 +114,7 @@ namespace ESealServer
             Send(context.Response, status, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(reply));
         }
 
-        // PDFAPIHelper.Post and postMessage send form fields (a=b&c=d, values as they are); the other calls send JSON.
+        // PDFAPIHelper.Post and postMessage send form fields (a=b&c=d, URL-encoded); the other calls send JSON.
         private static JObject ReadBody(string contentType, byte[] body)
         {
             string text = Encoding.UTF8.GetString(body);
@@ -209,7 +209,7 @@ namespace ESealServer
             return left;
         }
 
-        // Stores the multipart upload of PDFAPIHelper.UploadFile (one file part) under a new folder.
+        // Stores the multipart upload of PDFAPIHelper.UploadFile (one file part, closed by the final "--boundary--") under a new folder.
         private string Upload(string contentType, byte[] body)
         {
             try
@@ -217,7 +217,7 @@ namespace ESealServer
                 string boundary = "--" + contentType.Split(new[] { "boundary=" }, StringSplitOptions.None)[1].Trim('"');
                 string text = Encoding.GetEncoding(28591).GetString(body);
                 int head = text.IndexOf("\r\n\r\n");
-                int end = text.LastIndexOf("\r\n" + boundary);
+                int end = text.LastIndexOf("\r\n" + boundary + "--");
                 Match name = Regex.Match(Encoding.UTF8.GetString(body, 0, Math.Max(head, 0)), "filename=\"([^\"]*)\"");
                 if (!text.StartsWith(boundary) || head < 0 || end < head || !name.Success || Path.GetFileName(name.Groups[1].Value) == "")
                 {

@@ -174,10 +174,9 @@ public class PdfApiTests : IDisposable
         Assert.Contains(TestEnv.ClientId + "&keySn=KS1001", (string)reply["msg"]);
         reply = JObject.Parse(PDFAPIHelper.postMessage(url, "keySn=KS1001&clientId=" + TestEnv.ClientId + "&"));
         Assert.Equal("测试公司合同专用章", (string)reply["data"]["SignetName"]);
-        // A long reply of Chinese text reads the same as through Post.
-        string signets = env.ServerUrl + "/eseal/getSignets";
-        Assert.Equal(PDFAPIHelper.Post(signets, new Dictionary<string, string> { ["adminPhone"] = TestEnv.AdminPhone, ["clientId"] = TestEnv.ClientId }),
-            PDFAPIHelper.postMessage(signets, "adminPhone=" + TestEnv.AdminPhone + "&clientId=" + TestEnv.ClientId));
+        // A reply longer than 1 KB of Chinese text (the refusal repeats the client id) is read whole.
+        string name = "x" + new string('印', 400);
+        Assert.Contains(name, PDFAPIHelper.postMessage(url, "keySn=KS1001&clientId=" + Uri.EscapeDataString(name)));
         Assert.Equal("", PDFAPIHelper.postMessage("http://127.0.0.1:1/", "a=b"));
     }
 

@@ -1131,38 +1131,38 @@ namespace PdfiumViewer
             pTop.AddLine(0, 30, 0, 0);
 
 
-            g2.FillPath(new SolidBrush(Color.White), p);
+            g2.FillPath(Brushes.White, p);
             g2.FillPath(new SolidBrush(Color.FromArgb(255, 136, 0, 21)), pTop);
 
             Font f = new Font("微软雅黑", 12.0f, FontStyle.Regular);
-            g2.DrawString("签章信息", f, new SolidBrush(Color.White), s.Width / 2 - sSub.Width / 2, 2);
+            g2.DrawString("签章信息", f, Brushes.White, s.Width / 2 - sSub.Width / 2, 2);
 
 
             Font f0 = new Font("微软雅黑", 10.0f, FontStyle.Regular);
             Font f1 = new Font("微软雅黑", 10.0f, FontStyle.Bold);
 
-            g2.DrawString("使用单位: ", f1, new SolidBrush(Color.Black), 5, 25 + 15);
-            g2.DrawString(string.IsNullOrEmpty(Company) ? signetName : Company, f0, new SolidBrush(Color.Black), sTitle.Width, 25 + 15);
+            g2.DrawString("使用单位: ", f1, Brushes.Black, 5, 25 + 15);
+            g2.DrawString(string.IsNullOrEmpty(Company) ? signetName : Company, f0, Brushes.Black, sTitle.Width, 25 + 15);
 
-            g2.DrawString("签章名称: ", f1, new SolidBrush(Color.Black), 5, 50 + 15);
-            g2.DrawString(signetName, f0, new SolidBrush(Color.Black), sTitle.Width, 50 + 15);
+            g2.DrawString("签章名称: ", f1, Brushes.Black, 5, 50 + 15);
+            g2.DrawString(signetName, f0, Brushes.Black, sTitle.Width, 50 + 15);
 
-            g2.DrawString("签章时间: ", f1, new SolidBrush(Color.Black), 5, 75 + 15);
-            g2.DrawString(SignTime, f0, new SolidBrush(Color.Black), sTitle.Width, 75 + 15);
+            g2.DrawString("签章时间: ", f1, Brushes.Black, 5, 75 + 15);
+            g2.DrawString(SignTime, f0, Brushes.Black, sTitle.Width, 75 + 15);
 
             SolidBrush drawBrush = new SolidBrush(Color.Green);
             SolidBrush drawBrush2 = new SolidBrush(Color.FromArgb(255, 136, 0, 21));
-            g2.DrawString("验证结果: ", f1, new SolidBrush(Color.Black), 5, 100 + 15);
+            g2.DrawString("验证结果: ", f1, Brushes.Black, 5, 100 + 15);
 
             if (Status.Equals("通过"))
                 g2.DrawString(Status, f0, drawBrush, sTitle.Width, 100 + 15);
             else
                 g2.DrawString(Status, f0, drawBrush2, sTitle.Width, 100 + 15);
 
-            g2.DrawLine(new Pen(new SolidBrush(Color.DarkGray)), 0, 0, 0, 147 * 1 + 10);
-            g2.DrawLine(new Pen(new SolidBrush(Color.DarkGray)), 0, 0, (int)s.Width, 0);
-            g2.DrawLine(new Pen(new SolidBrush(Color.DarkGray)), (int)s.Width - 1, 0, (int)s.Width - 1, 147 * 1 + 10);
-            g2.DrawLine(new Pen(new SolidBrush(Color.DarkGray)), 0, 147 * 1 + 10 - 1, (int)s.Width, 147 * 1 + 10 - 1);
+            g2.DrawLine(Pens.DarkGray, 0, 0, 0, 147 * 1 + 10);
+            g2.DrawLine(Pens.DarkGray, 0, 0, (int)s.Width, 0);
+            g2.DrawLine(Pens.DarkGray, (int)s.Width - 1, 0, (int)s.Width - 1, 147 * 1 + 10);
+            g2.DrawLine(Pens.DarkGray, 0, 147 * 1 + 10 - 1, (int)s.Width, 147 * 1 + 10 - 1);
             g2.Dispose();
             f.Dispose(); f0.Dispose(); f1.Dispose(); drawBrush.Dispose(); drawBrush2.Dispose(); p.Dispose(); pTop.Dispose();
             SetVerifyCursor(_bitmap, new Point(0, 0), this, _renderer.Zoom / (4.0 / 3));

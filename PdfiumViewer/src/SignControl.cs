@@ -651,13 +651,13 @@ namespace PdfiumViewer
         private void _zoomInButton_Click(object sender, EventArgs e)
         {
             _renderer.ZoomIn();
-            txtZoom.Text = ((int)(100 * (double)(_renderer.Zoom / _defaultRate))).ToString() + "%";
+            txtZoom.Text = ((int)(100 * (_renderer.Zoom / _defaultRate))).ToString() + "%";
         }
 
         private void _zoomOutButton_Click(object sender, EventArgs e)
         {
             _renderer.ZoomOut();
-            txtZoom.Text = ((int)(100 * (double)(_renderer.Zoom / _defaultRate))).ToString() + "%";
+            txtZoom.Text = ((int)(100 * (_renderer.Zoom / _defaultRate))).ToString() + "%";
         }
 
         private void _saveButton_Click(object sender, EventArgs e)
@@ -820,7 +820,7 @@ namespace PdfiumViewer
 
 
 
-                Document = (IPdfDocument)PdfDocument.Load(od.FileName);
+                Document = PdfDocument.Load(od.FileName);
                 _document = Document;
                 _renderer.Visible = true;
                 pnMask.Visible = false;
@@ -830,7 +830,7 @@ namespace PdfiumViewer
                     TempPDFFileStack.Clear();
                 TempPDFFileStack.Push(od.FileName);
 
-                double widthRate = _document.PageSizes[0].Width / 595;
+                double widthRate = _document.PageSizes[0].Width / (float)A4.Width72DPI;
 
                 _defaultRate = (4.0 / 3) / widthRate;
                 _renderer.Zoom = _defaultRate;
@@ -844,10 +844,8 @@ namespace PdfiumViewer
                 }
 
                 txtZoom.Text = "100%";
-                string txt = string.Empty;
                 foreach (ToolStripItem item in _toolStrip.Items)
                 {
-                    txt += item.Name + ":";
                     if (item.Name == "btnRedo" || item.Name == "btnStop" || item.Name == "btnVerify")
                     {
                         item.Enabled = false;
@@ -918,9 +916,9 @@ namespace PdfiumViewer
 
                 IPdfDocument previous = Document;
                 if (!string.IsNullOrEmpty(userPassword))
-                    Document = (IPdfDocument)PdfDocument.Load(fileName, userPassword);
+                    Document = PdfDocument.Load(fileName, userPassword);
                 else
-                    Document = (IPdfDocument)PdfDocument.Load(fileName);
+                    Document = PdfDocument.Load(fileName);
                 if (previous != null)
                     previous.Dispose();
                 _document = Document;
@@ -932,7 +930,7 @@ namespace PdfiumViewer
                 TempPDFFileStack.Clear();
                 TempPDFFileStack.Push(fileName);
 
-                double widthRate = _document.PageSizes[0].Width / 595;
+                double widthRate = _document.PageSizes[0].Width / (float)A4.Width72DPI;
 
                 _defaultRate = (4.0 / 3) / widthRate;
                 _renderer.Zoom = _defaultRate;
@@ -1024,7 +1022,7 @@ namespace PdfiumViewer
             var point1 = _renderer.PointToPdf(xy);
 
             var v = _verifyResult.PDFSignetInfos.Find(i =>
-            (i.Rect[0] >= 570 ? i.Rect[0] : i.Rect[0]) <= point.Location.X &&
+            i.Rect[0] <= point.Location.X &&
             i.Rect[2] > point.Location.X &&
             i.Rect[1] <= point.Location.Y &&
             i.Rect[3] > point.Location.Y);
@@ -1120,14 +1118,14 @@ namespace PdfiumViewer
 
             GraphicsPath p = new GraphicsPath();
             p.AddLine(0f, 0f, s.Width, 0);
-            p.AddLine((float)s.Width, 0f, (float)s.Width, 147 * 1 + 10);
-            p.AddLine((float)s.Width, 147 * 1 + 10, 0f, 147 * 1 + 10);
+            p.AddLine(s.Width, 0f, s.Width, 147 * 1 + 10);
+            p.AddLine(s.Width, 147 * 1 + 10, 0f, 147 * 1 + 10);
             p.AddLine(0, 147 * 1 + 10, 0, 0);
 
             GraphicsPath pTop = new GraphicsPath();
             pTop.AddLine(0f, 0f, s.Width, 0);
-            pTop.AddLine((float)s.Width, 0f, (float)s.Width, (float)30);
-            pTop.AddLine((float)s.Width, (float)30, 0f, (float)30);
+            pTop.AddLine(s.Width, 0f, s.Width, 30);
+            pTop.AddLine(s.Width, 30, 0f, 30);
             pTop.AddLine(0, 30, 0, 0);
 
 
@@ -1265,7 +1263,7 @@ namespace PdfiumViewer
             RotateCheck();
         }
 
-        private void toolStripButton4_Click(object sender, EventArgs e)
+        private void btnNext_Click(object sender, EventArgs e)
         {
             _renderer.Page += 1;
             this.txtPageNum.Text = (this._renderer.Page + 1).ToString();
@@ -1289,7 +1287,7 @@ namespace PdfiumViewer
             this.txtPageNum.Text = _document.PageCount.ToString();
         }
 
-        private void toolStripTextBox1_TextChanged(object sender, EventArgs e)
+        private void txtZoom_TextChanged(object sender, EventArgs e)
         {
 
         }
@@ -1324,8 +1322,6 @@ namespace PdfiumViewer
 
             if (!wSearchManager.FindNext(true))
                 MessageBox.Show(this, @"已到达搜索搜索区域底端。");
-
-            List<IList<PdfRectangle>> rts = wSearchManager._bounds;
         }
 
         private void btnInfo_Click(object sender, EventArgs e)
@@ -1387,7 +1383,7 @@ namespace PdfiumViewer
                     ms_PDF_souce = new MemoryTributary(bytes);
 
                     IPdfDocument previous = Document;
-                    Document = (IPdfDocument)PdfDocument.Load(sourcePdfFile);
+                    Document = PdfDocument.Load(sourcePdfFile);
                     if (previous != null)
                         previous.Dispose();
                     _document = Document;
@@ -1397,7 +1393,7 @@ namespace PdfiumViewer
                     TempPDFFileStack.Clear();
                     TempPDFFileStack.Push(sourcePdfFile);
 
-                    double widthRate = _document.PageSizes[0].Width / 595;
+                    double widthRate = _document.PageSizes[0].Width / (float)A4.Width72DPI;
 
                     _defaultRate = (4.0 / 3) / widthRate;
 
@@ -1510,7 +1506,7 @@ namespace PdfiumViewer
                                 msg = res;
                             }
 
-                            DialogResult dialogRes = MessageBox.Show("UKey设备异常(" + msg + "),请检查后，再进行操作。", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            MessageBox.Show("UKey设备异常(" + msg + "),请检查后，再进行操作。", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             this.Enabled = true;
 
                             return;
@@ -1524,7 +1520,7 @@ namespace PdfiumViewer
 
                     if (dev == null)
                     {
-                        DialogResult dev_dialogRes = MessageBox.Show("获取设备信息失败", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        MessageBox.Show("获取设备信息失败", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         _canBeSign = false;
                         return;
                     }
@@ -1592,8 +1588,7 @@ namespace PdfiumViewer
                         System.IO.Directory.CreateDirectory(_tempFolder + "\\Signet");
                     }
                     targetBmp = _tempFolder + "\\Signet\\" + Guid.NewGuid().ToString() + ".png";
-                    Bitmap _bitmap = null;
-                    _bitmap = PicSized((Bitmap)frmSign._signImage, _renderer.Zoom / _defaultRate * System.Math.Round((_physicalRate == 0 ? 1 : _physicalRate), 2), (int)float.Parse(_signetWidth), (int)float.Parse(_signetHeight));
+                    Bitmap _bitmap = PicSized((Bitmap)frmSign._signImage, _renderer.Zoom / _defaultRate * System.Math.Round((_physicalRate == 0 ? 1 : _physicalRate), 2), (int)float.Parse(_signetWidth), (int)float.Parse(_signetHeight));
 
                     SetCursor(_bitmap, new Point(_bitmap.Width, _bitmap.Height), this, _renderer.Zoom / (4.0 / 3));
                     this.btnStop.Enabled = true;
@@ -1870,7 +1865,6 @@ namespace PdfiumViewer
                 CalneVelESignetSignPDFClient.API.LogManager.WriteLog("签章失败：" + result.Message);
                 MessageBox.Show("签章失败！" + result.Message, "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Enabled = true;
-                this.Enabled = true;
                 pbProgress.Visible = false;
             }
             if (!flag)
@@ -1923,7 +1917,7 @@ namespace PdfiumViewer
                 pbProgress.Value++;
                 if (Document != null)
                     Document.Dispose();
-                Document = (IPdfDocument)PdfDocument.Load(tempPdfFile);
+                Document = PdfDocument.Load(tempPdfFile);
                 _renderer.SetDisplayRectLocation(new Point(0, -_vsScrollValue));
 
                 _renderer.Markers.Clear();
@@ -2001,7 +1995,7 @@ namespace PdfiumViewer
 
         private void mnNext_Click(object sender, EventArgs e)
         {
-            toolStripButton4_Click(sender, e);
+            btnNext_Click(sender, e);
         }
 
         private void mnLast_Click(object sender, EventArgs e)
@@ -2066,7 +2060,7 @@ namespace PdfiumViewer
                 }
                 if (Document != null)
                     Document.Dispose();
-                Document = (IPdfDocument)PdfDocument.Load(previousFileName);
+                Document = PdfDocument.Load(previousFileName);
                 _document = Document;
 
 
@@ -2255,7 +2249,7 @@ namespace PdfiumViewer
             }
         }
 
-        private void 关闭文件ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void mnClose_Click(object sender, EventArgs e)
         {
             this.Close();
             menuDo.Enabled = false;
@@ -2339,7 +2333,7 @@ namespace PdfiumViewer
                     ms_PDF_souce = new MemoryTributary(bytes1);
 
                     IPdfDocument previous = Document;
-                    Document = (IPdfDocument)PdfDocument.Load(sourcePdfFile);
+                    Document = PdfDocument.Load(sourcePdfFile);
                     if (previous != null)
                         previous.Dispose();
                     _document = Document;
@@ -2349,7 +2343,7 @@ namespace PdfiumViewer
                     TempPDFFileStack.Clear();
                     TempPDFFileStack.Push(sourcePdfFile);
 
-                    double widthRate = _document.PageSizes[0].Width / 595;
+                    double widthRate = _document.PageSizes[0].Width / (float)A4.Width72DPI;
 
 
                     _defaultRate = (4.0 / 3) / widthRate;
@@ -2707,7 +2701,7 @@ namespace PdfiumViewer
             this.txtZoom.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             resources.ApplyResources(this.txtZoom, "txtZoom");
             this.txtZoom.Name = "txtZoom";
-            this.txtZoom.TextChanged += new System.EventHandler(this.toolStripTextBox1_TextChanged);
+            this.txtZoom.TextChanged += new System.EventHandler(this.txtZoom_TextChanged);
             // 
             // _zoomOutButton
             // 
@@ -2748,7 +2742,7 @@ namespace PdfiumViewer
             this.btnNext.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             resources.ApplyResources(this.btnNext, "btnNext");
             this.btnNext.Name = "btnNext";
-            this.btnNext.Click += new System.EventHandler(this.toolStripButton4_Click);
+            this.btnNext.Click += new System.EventHandler(this.btnNext_Click);
             // 
             // btnLast
             // 
@@ -3004,7 +2998,7 @@ namespace PdfiumViewer
             // 
             resources.ApplyResources(this.mnClose, "mnClose");
             this.mnClose.Name = "mnClose";
-            this.mnClose.Click += new System.EventHandler(this.关闭文件ToolStripMenuItem_Click);
+            this.mnClose.Click += new System.EventHandler(this.mnClose_Click);
             // 
             // toolStripMenuItem2
             // 

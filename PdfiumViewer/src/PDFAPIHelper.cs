@@ -54,11 +54,10 @@ namespace PdfiumViewer
 
                 if (_bWatermark)
                 {
-                    string n = string.Empty;
-                    bool b = SetWaterMark(fs_pdf_source, out n, _watermark, TempPath);
-                    if (b)
+                    string waterMarkFile;
+                    if (SetWaterMark(fs_pdf_source, out waterMarkFile, _watermark, TempPath))
                     {
-                        using (FileStream fs = new FileStream(n, FileMode.Open))
+                        using (FileStream fs = new FileStream(waterMarkFile, FileMode.Open))
                         {
                             byte[] bytes = new byte[fs.Length];
 
@@ -82,7 +81,7 @@ namespace PdfiumViewer
                 json = BuildParameter(signet, user,out sig,out key);
 
                 APIReturnMod<ClientCertInfoMod> _ret;
-                if ((signet.IsTimesSign) == 0)//本地签章获取证书
+                if (signet.IsTimesSign == 0)//本地签章获取证书
                 {
                     _ret = new ESignetHelper().ClientGetServerCert(signet.CorpName, signet.CreditCode);
                 }
@@ -91,14 +90,13 @@ namespace PdfiumViewer
                     _ret = new ESignetHelper().ClientGetCert(url, json, long.Parse(signet.ESignetID), signet.KeySn, SignaturePwd, signet.IsAssign, signet.AssignPhone);
                 }
 
-                if ((int)_ret.Code != 0)
+                if (_ret.Code != ErrorCode.成功)
                 {
                     rt.Message = "获取证书失败。" + _ret.Msg;
                     return rt;
                 }
 
-                X509Certificate cer;
-                cer = new X509CertificateParser().ReadCertificate(Convert.FromBase64String(_ret.Data.CertData));
+                X509Certificate cer = new X509CertificateParser().ReadCertificate(Convert.FromBase64String(_ret.Data.CertData));
                 if (cer == null)
                 {
                     rt.Message = "获取证书失败。";
@@ -178,7 +176,7 @@ namespace PdfiumViewer
 
                 List<string> _listBmpPath = new List<string>();
 
-                bool sm2 = signet.CAType == "SM2" ? true : false;
+                bool sm2 = signet.CAType == "SM2";
 
                 int signType = signet.IsTimesSign == 1 ? 1 : 0;
 
@@ -249,7 +247,6 @@ namespace PdfiumViewer
                 MakeSignature.SignDetached(signatureAppearance, signature, chain, null, null, null, 0, CryptoStandard.CMS);
 
                 fs_pdf_source = new MemoryTributary(fs_pdf_out.ToArray());
-                fs_pdf_out = new MemoryTributary();
                 fs_pdf_out = new MemoryTributary(fs_pdf_source.ToArray());
                 fs_pdf_source.Close();
                 fs_pdf_source.Dispose();
@@ -292,7 +289,7 @@ namespace PdfiumViewer
                 string R_picPathGuid = Guid.NewGuid().ToString();
                 List<string> _listBmpPath = new List<string>();
 
-                bool sm2 = signet.CAType == "SM2" ? true : false;
+                bool sm2 = signet.CAType == "SM2";
                 int signType = signet.IsTimesSign == 1 ? 1 : 0;
 
                 var hash = GetAnnotHash(reader, sm2, File.ReadAllBytes(picPath));
@@ -353,7 +350,6 @@ namespace PdfiumViewer
                 MakeSignature.SignDetached(signatureAppearance, signature, chain, null, null, null, 0, CryptoStandard.CMS);
 
                 fs_pdf_source = new MemoryTributary(fs_pdf_out.ToArray());
-                fs_pdf_out = new MemoryTributary();
                 fs_pdf_out = new MemoryTributary(fs_pdf_source.ToArray());
                 fs_pdf_source.Close();
                 fs_pdf_source.Dispose();
@@ -377,14 +373,7 @@ namespace PdfiumViewer
                 float YWidth = 0;
                 float YHeight = 0;
 
-                float x1 = 0;
-                float y1 = 0;
-                float x2 = 0;
-                float y2 = 0;
-                x2 = x1 + 100;
-                y2 = y1 + 100;
                 Rectangle _stamp = new Rectangle(100, 100, 200, 200);
-                Rectangle _defaultRect = new Rectangle(_stamp);
 
                 int W = 0;
                 int H = 0;
@@ -398,7 +387,7 @@ namespace PdfiumViewer
                     var reader = new PdfReader(souceFile);
                     var stamper = PdfStamper.CreateSignature(reader, _tempStream, '\0', null, true);
 
-                    var sm2 = signet.CAType == "SM2" ? true : false;
+                    var sm2 = signet.CAType == "SM2";
                     int signType = signet.IsTimesSign == 1 ? 1 : 0;
 
                     var annotHash = File.ReadAllBytes(picPath);
@@ -453,7 +442,6 @@ namespace PdfiumViewer
                     MakeSignature.SignDetached(signatureAppearance, signature, chain, null, null, null, 0, CryptoStandard.CMS);
 
                     souceFile = new MemoryTributary(_tempStream.ToArray());
-                    _tempStream = new MemoryTributary();
                 }
                 else
                 {
@@ -523,7 +511,7 @@ namespace PdfiumViewer
 
                 #region 注释章
 
-                var sm2 = signet.CAType == "SM2" ? true : false;
+                var sm2 = signet.CAType == "SM2";
                 int signType = signet.IsTimesSign == 1 || signet.IsTimesSign == 2 ? 1 : 0;
 
                 var annotHash = File.ReadAllBytes(picPath);
@@ -550,7 +538,6 @@ namespace PdfiumViewer
                 MakeSignature.SignDetached(signatureAppearance, signature, chain, null, null, null, 0, CryptoStandard.CMS);
 
                 fs_pdf_source = new MemoryTributary(fs_pdf_out.ToArray());
-                fs_pdf_out = new MemoryTributary();
                 fs_pdf_out = new MemoryTributary(fs_pdf_source.ToArray());
                 fs_pdf_source.Close();
                 fs_pdf_source.Dispose();
@@ -606,7 +593,6 @@ namespace PdfiumViewer
                 MakeSignature.SignDetached(signatureAppearance, signature, chain, null, null, null, 0, CryptoStandard.CMS);
 
                 fs_pdf_source = new MemoryTributary(fs_pdf_out.ToArray());
-                fs_pdf_out = new MemoryTributary();
                 fs_pdf_out = new MemoryTributary(fs_pdf_source.ToArray());
                 fs_pdf_source.Close();
                 fs_pdf_source.Dispose();
@@ -626,25 +612,19 @@ namespace PdfiumViewer
             {
                 var signature = string.IsNullOrEmpty(corpName) && string.IsNullOrEmpty(corpTaxNO) ? new SignatureAnnotation(SignControl.SignCallBackEvent) : new SignatureAnnotation(corpName, corpTaxNO);
 
-                var sig2 = signature.Sign(annotHash, "SM3withSM2");
-
-                return sig2;
+                return signature.Sign(annotHash, "SM3withSM2");
             }
             else if (sm2)
             {
                 var signature = new SignatureAnnotation(priKey);
 
-                var sig2 = signature.Sign(annotHash, "SM3withSM2");
-
-                return sig2;
+                return signature.Sign(annotHash, "SM3withSM2");
             }
             else
             {
                 var signature = new SignatureAnnotation(priKey);
 
-                var sig2 = signature.Sign(annotHash, "SHA256withRSA");
-
-                return sig2;
+                return signature.Sign(annotHash, "SHA256withRSA");
             }
         }
 
@@ -653,13 +633,11 @@ namespace PdfiumViewer
         {
             if (sm2)
             {
-                var hash = HashPDFDoc10.GetHashByte(reader, image, new PRINERAMessageDigest(new SM3Digest()));
-                return hash;
+                return HashPDFDoc10.GetHashByte(reader, image, new PRINERAMessageDigest(new SM3Digest()));
             }
             else
             {
-                var hash = HashPDFDoc10.GetHashByte(reader, image, new PRINERAMessageDigest(new Sha256Digest()));
-                return hash;
+                return HashPDFDoc10.GetHashByte(reader, image, new PRINERAMessageDigest(new Sha256Digest()));
             }
         }
 
@@ -938,19 +916,17 @@ namespace PdfiumViewer
             try
             {
                 ///HttpWebRequest 继承自 WebRequest  
-                CookieContainer _cookie = null;
+                CookieContainer _cookie = new CookieContainer();
                 System.Net.HttpWebRequest webRequest = (HttpWebRequest)HttpWebRequest.Create(strUrl);
                 webRequest.Method = "Post"; //提交方式  
                 webRequest.Accept = "*/*";
                 webRequest.ContentType = "application/x-www-form-urlencoded";
                 webRequest.Referer = strUrl;
                 Console.WriteLine(strUrl);
-                if (_cookie == null)
-                    _cookie = new CookieContainer();
                 webRequest.CookieContainer = _cookie;
                 if (!string.IsNullOrEmpty(strPost))
                 {
-                    byte[] bytes = Encoding.UTF8.GetBytes(strPost.ToString().TrimEnd(new char[] { '&' }));
+                    byte[] bytes = Encoding.UTF8.GetBytes(strPost.TrimEnd(new char[] { '&' }));
                     webRequest.ContentLength = bytes.Length;
                     //把参数数据写入请求数据流  
                     using (Stream stream = webRequest.GetRequestStream())
@@ -966,9 +942,6 @@ namespace PdfiumViewer
                 {
                     _cookie = webRequest.CookieContainer;
                     response.Cookies = _cookie.GetCookies(new Uri(strUrl));
-                    foreach (Cookie cookie in response.Cookies)
-                    {
-                    }
 
                     using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
                     {
@@ -1031,8 +1004,7 @@ namespace PdfiumViewer
             AsymmetricCipherKeyPair pair = null;
             if (_signet.IsTimesSign == 0)//本地签章
             {
-                ServerSignature signature2 = new ServerSignature("SM2", "SM3", _signet.CorpName, _signet.CreditCode);
-                sig = signature2;
+                sig = new ServerSignature("SM2", "SM3", _signet.CorpName, _signet.CreditCode);
                 priKey = null;
                 return null;
             }
@@ -1081,7 +1053,6 @@ namespace PdfiumViewer
 
         public static string UploadFile(string address, string fileNamePath, String saveName,string fileDPWD)
         {
-            int returnValue = 0;
             FileStream fs = new FileStream(fileNamePath, FileMode.Open, FileAccess.Read);
             BinaryReader r = new BinaryReader(fs);
             string strBoundary = "----------" + DateTime.Now.Ticks.ToString("x");
@@ -1112,26 +1083,19 @@ namespace PdfiumViewer
             webrequest.ContentType = "multipart/form-data; boundary=" + strBoundary;
             Stream stream = null;
             long length = fs.Length + bytevalues.Length + boundaryBytes.Length;
-            long fileLength = fs.Length;
             webrequest.ContentLength = length;
             try
             {
-                int bifferSize;
-                bifferSize = 1024 * 4;
-                byte[] buffer = new byte[bifferSize];
-                long offset = 0;
-                DateTime startTime = DateTime.Now;
-                int size = r.Read(buffer, 0, bifferSize);
+                int bufferSize = 1024 * 4;
+                byte[] buffer = new byte[bufferSize];
+                int size = r.Read(buffer, 0, bufferSize);
                 stream = webrequest.GetRequestStream();
                 stream.Write(bytevalues, 0, bytevalues.Length);
                 while (size > 0)
                 {
                     stream.Write(buffer, 0, size);
-                    offset += size;
-                    TimeSpan span = DateTime.Now - startTime;
-                    double second = span.TotalSeconds;
                     Application.DoEvents();
-                    size = r.Read(buffer, 0, bifferSize);
+                    size = r.Read(buffer, 0, bufferSize);
                 }
                 stream.Write(boundaryBytes, 0, boundaryBytes.Length);
                 stream.Close();

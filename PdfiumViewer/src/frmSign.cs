@@ -167,7 +167,7 @@ namespace PdfiumViewer
 		{
 		}
 
-		private void APISignetList_Load(object sender, EventArgs e)
+		private void frmSign_Load(object sender, EventArgs e)
 		{
 			CalneVelESignetSignPDFClient.Common.LogHelper.WriteLog("_tempFolder:" + this._tempFolder);
 			CalneVelESignetSignPDFClient.Common.LogHelper.WriteLog("_isKeySign:" + this._isKeySign.ToString());
@@ -177,39 +177,38 @@ namespace PdfiumViewer
 			this.txtchkMulSignPages.Text = "1-" + this._PageCount.ToString();
 			this.txtCustomeNumber.Text = "1," + this._PageCount.ToString();
 			this.PageCount = this._PageCount;
-			if (!bool.Parse(this._isKeySign.ToString()))
+			if (!this._isKeySign)
 			{
 				if (this._isUseKeySign)
 				{
-					Newtonsoft.Json.Linq.JObject jObject = new Newtonsoft.Json.Linq.JObject();
-					Newtonsoft.Json.Linq.JObject jObject2 = new Newtonsoft.Json.Linq.JObject();
-					jObject2.Add("user", "api_user");
-					jObject2.Add("password", "<API_PASSWORD>");
+					Newtonsoft.Json.Linq.JObject request = new Newtonsoft.Json.Linq.JObject();
+					Newtonsoft.Json.Linq.JObject apiUser = new Newtonsoft.Json.Linq.JObject();
+					apiUser.Add("user", "api_user");
+					apiUser.Add("password", "<API_PASSWORD>");
 					// signedValue is the hex string of an HMAC-SHA256 that uses the same bytes as
 					// both key and message.
 					Org.BouncyCastle.Crypto.Macs.HMac hMac = new Org.BouncyCastle.Crypto.Macs.HMac(new Org.BouncyCastle.Crypto.Digests.Sha256Digest());
 					hMac.Init(new Org.BouncyCastle.Crypto.Parameters.KeyParameter(System.Text.Encoding.UTF8.GetBytes("<API_PASSWORD>")));
 					hMac.BlockUpdate(System.Text.Encoding.UTF8.GetBytes("<API_PASSWORD>"), 0, System.Text.Encoding.UTF8.GetBytes("<API_PASSWORD>").Length);
-					byte[] array = new byte[hMac.GetMacSize()];
-					hMac.DoFinal(array, 0);
-					jObject2.Add("signedValue", Org.BouncyCastle.Utilities.Encoders.Hex.ToHexString(array).ToString());
-					jObject.Add("apiUser", jObject2);
-					jObject.Add("data", Convert.ToBase64String(AesUtil.Encrypt(System.Text.Encoding.UTF8.GetBytes(this.SerialNumber))));
-					string text = CalneVelESignetSignPDFClient.Common.HTTPInterface.HttpPost(this._serverUrl + "/eseal/getSealImgByKeysn", jObject.ToString());
-					CalneVelESignetSignPDFClient.Common.LogHelper.WriteLog("json:" + jObject["data"].ToString());
-					CalneVelESignetSignPDFClient.Common.LogHelper.WriteLog("ret:" + text.ToString());
-					Newtonsoft.Json.Linq.JObject.Parse(text);
-					Newtonsoft.Json.Linq.JObject jObject3 = Newtonsoft.Json.Linq.JObject.Parse(text);
+					byte[] mac = new byte[hMac.GetMacSize()];
+					hMac.DoFinal(mac, 0);
+					apiUser.Add("signedValue", Org.BouncyCastle.Utilities.Encoders.Hex.ToHexString(mac));
+					request.Add("apiUser", apiUser);
+					request.Add("data", Convert.ToBase64String(AesUtil.Encrypt(System.Text.Encoding.UTF8.GetBytes(this.SerialNumber))));
+					string response = CalneVelESignetSignPDFClient.Common.HTTPInterface.HttpPost(this._serverUrl + "/eseal/getSealImgByKeysn", request.ToString());
+					CalneVelESignetSignPDFClient.Common.LogHelper.WriteLog("json:" + request["data"].ToString());
+					CalneVelESignetSignPDFClient.Common.LogHelper.WriteLog("ret:" + response);
+					Newtonsoft.Json.Linq.JObject reply = Newtonsoft.Json.Linq.JObject.Parse(response);
 					this._signets = new CalneVelESignetSignPDFClient.Models.API.ESignet.SignetList();
 					this._signets.Signets = new List<CalneVelESignetSignPDFClient.Models.API.ESignet.SignetsItem>();
 					// The response "data" field is an array of base64 strings. Each one decrypts
 					// to JSON with img, sealCode, width and height.
-					Newtonsoft.Json.Linq.JArray jArray = Newtonsoft.Json.Linq.JArray.Parse(Convert.ToString(jObject3["data"]));
+					Newtonsoft.Json.Linq.JArray jArray = Newtonsoft.Json.Linq.JArray.Parse(Convert.ToString(reply["data"]));
 					foreach (Newtonsoft.Json.Linq.JToken token in jArray)
 					{
 						Newtonsoft.Json.Linq.JValue jValue = (Newtonsoft.Json.Linq.JValue)token;
-						byte[] array2 = AesUtil.Decrypt(Convert.FromBase64String(Convert.ToString(jValue)));
-						System.Collections.Generic.Dictionary<string, object> dictionary = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(System.Text.Encoding.UTF8.GetString(array2));
+						byte[] sealJson = AesUtil.Decrypt(Convert.FromBase64String(Convert.ToString(jValue)));
+						System.Collections.Generic.Dictionary<string, object> dictionary = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(System.Text.Encoding.UTF8.GetString(sealJson));
 						byte[] buffer = Convert.FromBase64String(dictionary["img"].ToString());
 						CalneVelESignetSignPDFClient.Models.API.ESignet.SignetsItem signetsItem = new CalneVelESignetSignPDFClient.Models.API.ESignet.SignetsItem();
 						signetsItem.ESignetID = dictionary["sealCode"].ToString();
@@ -296,25 +295,25 @@ namespace PdfiumViewer
 
 		private void ShowImage(System.Drawing.Image img)
 		{
-			int num = img.Width;
-			int num2 = img.Height;
+			int width = img.Width;
+			int height = img.Height;
 			// Fits the image into the square preview box while keeping its aspect ratio, and
 			// centres it along the shorter side.
-			double num3 = (double)num / (double)num2;
-			if (num > num2)
+			double ratio = (double)width / height;
+			if (width > height)
 			{
 				// Landscape example: a 300×150 image gives a ratio of 2, so the height is 151 / 2
 				// = 75 and Top is 21 + (151 - 75) / 2 = 59. The offset uses the box width, which
 				// works only because the box is square (151×151).
-				num2 = (int)((double)this.picSign_Width / num3);
-				num = this.picSign_Width;
-				this.picSign.Top = this.picSign_Top + (num - num2) / 2;
+				height = (int)((double)this.picSign_Width / ratio);
+				width = this.picSign_Width;
+				this.picSign.Top = this.picSign_Top + (width - height) / 2;
 				this.picSign.Left = this.picSign_Left;
 			}
-			else if (num == num2)
+			else if (width == height)
 			{
-				num = this.picSign_Width;
-				num2 = this.picSign_Height;
+				width = this.picSign_Width;
+				height = this.picSign_Height;
 				this.picSign.Top = this.picSign_Top;
 				this.picSign.Left = this.picSign_Left;
 			}
@@ -322,14 +321,14 @@ namespace PdfiumViewer
 			{
 				// Portrait example: a 150×300 image gives a ratio of 0.5, so the width is 75 and
 				// Left is 10 + (151 - 75) / 2 = 48.
-				num = (int)((double)this.picSign_Height * num3);
-				num2 = this.picSign_Height;
+				width = (int)((double)this.picSign_Height * ratio);
+				height = this.picSign_Height;
 				this.picSign.Top = this.picSign_Top;
-				this.picSign.Left = this.picSign_Left + (num2 - num) / 2;
+				this.picSign.Left = this.picSign_Left + (height - width) / 2;
 			}
-			this.picSign.Image = (System.Drawing.Image)img;
-			this.picSign.Width = num;
-			this.picSign.Height = num2;
+			this.picSign.Image = img;
+			this.picSign.Width = width;
+			this.picSign.Height = height;
 		}
 
 		/// <summary>
@@ -511,18 +510,14 @@ namespace PdfiumViewer
 						if (item <= 0 || item > this.PageCount)
 						{
 							MessageBox.Show("多页定制签章设置终止页范围有误，请重新设置！", "系统提示",System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Hand);
-							result = false;
-							bool result2 = result;
-							return result2;
+							return false;
 						}
 						list.Add(item);
 					}
 					else
 					{
 						MessageBox.Show("多页定制签章设置终止页范围有误，请重新设置！", "系统提示", System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Hand);
-						result = false;
-						bool result2 = result;
-						return result2;
+						return false;
 					}
 				}
 				this._pages = new int[list.Count];
@@ -588,8 +583,8 @@ namespace PdfiumViewer
 			// text box value is copied into pin only after the expiry check passes.
 			if (this._isKeySign)
 			{
-					HTUKeyBusiness hTUKeyBusiness = new HTUKeyBusiness();
-					iTextSharp.Prinera.Key.GetUKeyCertificateResp uKeyCertificate = hTUKeyBusiness.GetUKeyCertificate(this.pin, ukeyType);
+					HTUKeyBusiness keyBusiness = new HTUKeyBusiness();
+					iTextSharp.Prinera.Key.GetUKeyCertificateResp uKeyCertificate = keyBusiness.GetUKeyCertificate(this.pin, ukeyType);
 					if (uKeyCertificate.Certificate.NotAfter < DateTime.Now)
 					{
 						MessageBox.Show("您的证书已过期，无法进行操作！证书过期日期：" + uKeyCertificate.Certificate.NotAfter.ToString(), "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -608,23 +603,23 @@ namespace PdfiumViewer
 			}
 			else if(_isUseKeySign)
 			{
-				HTUKeyBusiness hTUKeyBusiness = new HTUKeyBusiness();
+				HTUKeyBusiness keyBusiness = new HTUKeyBusiness();
 				// DeviceOperations reports success as the string "0". Any other text is an error
 				// message. A DLL-load failure is shown as a missing UKey driver.
-				string text = hTUKeyBusiness.DeviceOperations(ukeyType);
-				if (!text.Equals("0"))
+				string deviceStatus = keyBusiness.DeviceOperations(ukeyType);
+				if (!deviceStatus.Equals("0"))
 				{
                     
-					string text2 = string.Empty;
-					if (text.IndexOf("无法加载 DLL") > -1)
+					string message = string.Empty;
+					if (deviceStatus.IndexOf("无法加载 DLL") > -1)
 					{
-						text2 = "未找到UKey驱动";
+						message = "未找到UKey驱动";
 					}
 					else
 					{
-						text2 = text;
+						message = deviceStatus;
 					}
-					DialogResult dialogResult = MessageBox.Show("UKey设备异常(" + text2 + "),请检查后，再进行操作。", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					MessageBox.Show("UKey设备异常(" + message + "),请检查后，再进行操作。", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					base.Enabled = true;
 					return;
 				}
@@ -635,10 +630,10 @@ namespace PdfiumViewer
 				}
 				if (!string.IsNullOrEmpty(this.txtPassWord.Text))
 				{
-					HTUKeyBusiness.VerifyPasswordReturn verifyPasswordReturn = hTUKeyBusiness.VerifyPassword(this.txtPassWord.Text, ukeyType);
+					HTUKeyBusiness.VerifyPasswordReturn verifyPasswordReturn = keyBusiness.VerifyPassword(this.txtPassWord.Text, ukeyType);
 					if (!verifyPasswordReturn.Result)
 					{
-						DialogResult dialogResult2 = MessageBox.Show("签证密码错误，请核对后再进行输入！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+						MessageBox.Show("签证密码错误，请核对后再进行输入！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						this._canBeSign = false;
 						return;
 					}
@@ -648,8 +643,8 @@ namespace PdfiumViewer
 			{
 				// In server mode, the password is checked against the currently selected seal
 				// (item), so changing the seal with the arrows changes which key is verified.
-				bool flag = PDFHelper.VerifySignPassword(this._serverUrl, this.item.KeySn, this.txtPassWord.Text, this.item.IsAssign, this.item.AssignPhone);
-				if (!flag)
+				bool passwordOk = PDFHelper.VerifySignPassword(this._serverUrl, this.item.KeySn, this.txtPassWord.Text, this.item.IsAssign, this.item.AssignPhone);
+				if (!passwordOk)
 				{
 					MessageBox.Show("签章密码错误，请重新输入！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return;
@@ -702,8 +697,8 @@ namespace PdfiumViewer
 				}
 				// Answering No keeps the dialog open. chkWatermark is hidden by the designer, so
 				// this branch is reached only if a caller shows it.
-				DialogResult dialogResult3 = MessageBox.Show("水印添加只能在第一次加盖电子印章时使用，否则会导致以前的签章失效，是否确认添加水印？！", "系统提示", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
-				if (dialogResult3 == System.Windows.Forms.DialogResult.No)
+				DialogResult answer = MessageBox.Show("水印添加只能在第一次加盖电子印章时使用，否则会导致以前的签章失效，是否确认添加水印？！", "系统提示", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+				if (answer == System.Windows.Forms.DialogResult.No)
 				{
 					this._canBeSign = this.IsSigning = false;
 					return;
@@ -811,7 +806,7 @@ namespace PdfiumViewer
 			this.txtWaterMark.Enabled = false;
 		}
 
-		private void label1_Click(object sender, EventArgs e)
+		private void lblPass_Click(object sender, EventArgs e)
 		{
 		}
 
@@ -838,8 +833,7 @@ namespace PdfiumViewer
 			{
 				if (this._signetIndex < this._keyImages.Length)
 				{
-					int signetIndex = this._signetIndex;
-					this._signetIndex = signetIndex + 1;
+					this._signetIndex++;
 					this.ShowImage(this._keyImages[this._signetIndex]);
 					this.btnOK.Enabled = true;
 					this.btnLeft.Enabled = true;
@@ -854,8 +848,7 @@ namespace PdfiumViewer
 			// seal is reached. btnLeft does the same at index 0.
 			if (this._signetIndex < this._signets.Signets.Count)
 			{
-				int signetIndex = this._signetIndex;
-				this._signetIndex = signetIndex + 1;
+				this._signetIndex++;
 				this.item = this._signets.Signets[this._signetIndex];
 				byte[] bytes = Convert.FromBase64String(this.item.ImpressionBase64);
 				MemoryStream stream = new MemoryStream(bytes);
@@ -877,8 +870,7 @@ namespace PdfiumViewer
 			{
 				if (this._signetIndex > 0)
 				{
-					int signetIndex = this._signetIndex;
-					this._signetIndex = signetIndex - 1;
+					this._signetIndex--;
 					this.ShowImage(this._keyImages[this._signetIndex]);
 					this.btnOK.Enabled = true;
 					this.btnRight.Enabled = true;
@@ -890,8 +882,7 @@ namespace PdfiumViewer
 			}
 			if (this._signetIndex > 0)
 			{
-				int signetIndex = this._signetIndex;
-				this._signetIndex = signetIndex - 1;
+				this._signetIndex--;
 				this.item = this._signets.Signets[this._signetIndex];
 				byte[] bytes = Convert.FromBase64String(this.item.ImpressionBase64);
 				MemoryStream stream = new MemoryStream(bytes);
@@ -926,15 +917,15 @@ namespace PdfiumViewer
 			// mm gives 40 / 25.4 * 96 = 151.18, truncated to 151, which is the size of the preview
 			// box. A size under about 0.27 mm truncates to 0, and the Bitmap constructor then
 			// throws ArgumentException.
-			int num = (int)((float)w / 25.4 * 96.0);
-			int num2 = (int)((float)h / 25.4 * 96.0);
-			Bitmap bitmap = new Bitmap(num, num2);
+			int width = (int)(w / 25.4 * 96.0);
+			int height = (int)(h / 25.4 * 96.0);
+			Bitmap bitmap = new Bitmap(width, height);
 			Graphics graphics = Graphics.FromImage(bitmap);
 			graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
 			graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 			graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 			graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-			graphics.DrawImage(originBmp, new Rectangle(0, 0, num, num2), new Rectangle(0, 0, originBmp.Width, originBmp.Height), GraphicsUnit.Pixel);
+			graphics.DrawImage(originBmp, new Rectangle(0, 0, width, height), new Rectangle(0, 0, originBmp.Width, originBmp.Height), GraphicsUnit.Pixel);
 			graphics.Dispose();
 			MemoryStream memoryStream = new MemoryStream();
 			bitmap.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
@@ -1081,7 +1072,7 @@ namespace PdfiumViewer
 			this.lblPass.Size = new Size(65, 12);
 			this.lblPass.TabIndex = 55;
 			this.lblPass.Text = "签章密码：";
-			this.lblPass.Click += new System.EventHandler(this.label1_Click);
+			this.lblPass.Click += new System.EventHandler(this.lblPass_Click);
 			this.txtPassWord.Location = new Point(106, 169);
 			this.txtPassWord.Name = "txtPassWord";
 			this.txtPassWord.PasswordChar = '*';
@@ -1198,7 +1189,7 @@ namespace PdfiumViewer
 			base.Name = "frmSign";
 			base.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "电子印章列表";
-			base.Load += new System.EventHandler(this.APISignetList_Load);
+			base.Load += new System.EventHandler(this.frmSign_Load);
 			this.groupBox1.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.picSign)).EndInit();
 			this.groupBox2.ResumeLayout(false);

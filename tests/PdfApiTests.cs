@@ -15,7 +15,7 @@ using Org.BouncyCastle.Security;
 using PdfiumViewer;
 using Xunit;
 
-// PDFAPIHelper's public calls (P1-P4).
+// PDFAPIHelper's public calls.
 [Collection("env")]
 public class PdfApiTests : IDisposable
 {

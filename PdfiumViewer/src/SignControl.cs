@@ -1362,9 +1362,9 @@ namespace PdfiumViewer
 
                     OfficeToPdfHelper officeToPdfHelper = new OfficeToPdfHelper(ofDialog.FileName);
                     sourcePdfFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\PRINERA\TempFile\" + Guid.NewGuid().ToString() + ".pdf";
-                    bool flag = officeToPdfHelper.WordToPDF(ofDialog.FileName, sourcePdfFile);
+                    bool converted = officeToPdfHelper.WordToPDF(ofDialog.FileName, sourcePdfFile);
 
-                    if (!flag)
+                    if (!converted)
                     {
                         CalneVelESignetSignPDFClient.API.LogManager.WriteLog("文件转化失败：" + ofDialog.SafeFileName);
                         MessageBox.Show("文件转化失败，请使用专业工具转化后再进行操作！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1794,18 +1794,18 @@ namespace PdfiumViewer
 
             _fileId = Guid.NewGuid().ToString();
             pbProgress.Value++;
-            bool flag = false;
+            bool signed = false;
             if (result.Result)
             {
                 if (_isKeySign)
                 {
-                    flag = true;
+                    signed = true;
                 }
                 else
                 {
                     if (_isUseKeySign)
                     {
-                        flag = true;
+                        signed = true;
                     }
                     else
                     {
@@ -1830,7 +1830,7 @@ namespace PdfiumViewer
 
                                 eSignetHelper.AddSignLog(_serverUrl, header);
 
-                                flag = true;
+                                signed = true;
                             }
                             else
                             {
@@ -1853,7 +1853,7 @@ namespace PdfiumViewer
 
                             eSignetHelper.AddSignLog(_serverUrl, header);
 
-                            flag = true;
+                            signed = true;
                         }
 
                     }
@@ -1867,7 +1867,7 @@ namespace PdfiumViewer
                 this.Enabled = true;
                 pbProgress.Visible = false;
             }
-            if (!flag)
+            if (!signed)
             {
                 ms_PDF_souce.Seek(0, SeekOrigin.Begin);
                 System.Windows.Forms.Application.DoEvents();
@@ -2311,9 +2311,9 @@ namespace PdfiumViewer
 
                     OfficeToPdfHelper officeToPdfHelper = new OfficeToPdfHelper(ofDialog.FileName);
                     sourcePdfFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\PRINERA\TempFile\" + Guid.NewGuid().ToString() + ".pdf";
-                    bool flag = officeToPdfHelper.ExcelToPDF(ofDialog.FileName, sourcePdfFile);
+                    bool converted = officeToPdfHelper.ExcelToPDF(ofDialog.FileName, sourcePdfFile);
 
-                    if (!flag)
+                    if (!converted)
                     {
                         MessageBox.Show("文件转化失败，请使用专业工具转化后再进行操作！", "系统提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
